@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.GeneralClientReg.HttpService.Interface
+{
+    internal interface IAzureBaseUrl
+    {
+        string EndpointBaseUrl { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.DataSender.DataSource
+{
+    internal class NoClientCredentialsFoundException : Exception
+    {
+        public NoClientCredentialsFoundException(string message) : base(message)
+        {
+        }
+    }
+}

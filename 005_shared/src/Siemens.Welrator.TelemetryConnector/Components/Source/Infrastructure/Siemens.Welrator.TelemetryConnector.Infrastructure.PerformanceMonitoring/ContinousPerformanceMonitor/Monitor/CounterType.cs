@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitoring.ContinousPerformanceMonitor.Monitor
+{
+    internal enum CounterType
+    {
+        IOCount,
+        PrivateBytes,
+        ProcessCPUTime
+    }
+}

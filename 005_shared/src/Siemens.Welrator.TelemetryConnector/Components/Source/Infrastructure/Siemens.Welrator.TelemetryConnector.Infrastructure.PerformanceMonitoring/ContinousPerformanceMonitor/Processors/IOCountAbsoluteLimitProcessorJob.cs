@@ -1,0 +1,39 @@
+using Ninject;
+using Siemens.Welrator.TelemetryConnector.Communication.Itf.Logging;
+using Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitoring.ContinousPerformanceMonitor.Interface;
+using Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitoring.ContinousPerformanceMonitor.Settings;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitoring.ContinousPerformanceMonitor.Processors
+{
+    class IOCountAbsoluteLimitProcessorJob : IDataProcessorJob
+    {
+        private ISettings m_Settings;
+        private ILogger m_Logger;
+
+        [Inject]
+        public IOCountAbsoluteLimitProcessorJob(ISettings settings, ILogger logger)
+        {
+            m_Logger = logger;
+            m_Settings = settings;
+        }
+        public void Dispose()
+        {
+            m_Settings = null;
+        }
+
+        public bool Process(List<float> m_PerformanceData)
+        {
+            var avg = m_PerformanceData.Average();
+            if (avg > m_Settings.Settings.IoAbsoluteOpCountLimit)
+            {
+                m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Info, string.Format("Shutdown initiated because the I/O operation count average is increased above an absolute limit. Measure average: {0} /sec, Limit: {1} /sec.", avg, m_Settings.Settings.IoAbsoluteOpCountLimit));
+                return true;
+            }
+            m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Debug, string.Format("Average IO operation count: {0}/sec.", avg));
+
+            return false;
+        }
+    }
+}

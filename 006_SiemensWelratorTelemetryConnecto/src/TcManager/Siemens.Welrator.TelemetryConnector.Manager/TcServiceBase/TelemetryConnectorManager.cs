@@ -1,0 +1,63 @@
+using Siemens.Welrator.TelemetryConnector.Communication.Itf.CommandFramework;
+using System;
+
+
+namespace Siemens.Welrator.TelemetryConnector.Manager.TcServiceBase
+{
+    /// <summary>
+    /// This class is used to start/stop the communication between TCServiceBase and ITC.
+    /// Start: Invokes start commands of all Handlers.
+    /// Stop: Invokes Stop commands of all Handlers.
+    /// </summary>
+    internal class TelemetryConnectorManager : ITelemetryConnectorManager
+    {
+        #region Private Members
+        /// <summary>
+        /// Command routers, invokes registered commands
+        /// </summary>
+        private ICommandRouter m_CommandRouter = null;
+        #endregion
+
+        #region Constructor
+        /// <summary>
+        /// Public constructor of TelemetryConnectorManager Class.
+        /// </summary>
+        /// <param name="commandRouter"> Command router to invoke start commands</param>
+        public TelemetryConnectorManager(ICommandRouter commandRouter)
+        {
+            if (commandRouter == null)
+            {
+                throw new ArgumentNullException("TelemetryConnectorManagerInternal Constructor.");
+            }
+            m_CommandRouter = commandRouter;
+        }
+        #endregion
+
+        #region Public Methods
+        /// <summary>
+        /// This method invokes start commands for each handler registered in TC service base. 
+        /// </summary>
+        public void Start()
+        {
+            m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.CrFileHandlerStartCommandId));
+            m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StartStopStatusMessageHandlingId));
+            ICommandParams cmdParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.CrReplayStartCommandId);
+            cmdParam.InputParam = "StartOnlyIfOfflineDataAvailable";
+            m_CommandRouter.Execute(cmdParam);
+        }
+
+        /// <summary>
+        /// This method invokes Stop commands for each handler registered in TC service base. 
+        /// </summary>
+        public void Stop()
+        {
+            m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.CrFileHandlerStopCommandId));
+            ICommandParams cmdParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.CrReplayStopCommandId);
+            cmdParam.InputParam = "Dispose";
+            m_CommandRouter.Execute(cmdParam);
+            cmdParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StopStatusMessageHandlingId);
+            m_CommandRouter.Execute(cmdParam);
+        }
+        #endregion
+    }
+}

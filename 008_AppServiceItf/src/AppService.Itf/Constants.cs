@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppService.Itf
+{
+    public class Constants
+    {
+        public static string TargetAppEventControllerComponent = "TargetAppEventControllerComponent";
+    }
+}

@@ -1,0 +1,13 @@
+namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppService.Itf
+{
+    public interface IListeningCatalog
+    {
+        void InitCatalog();
+
+        void CleanCatalog();
+
+        void RegisterItem(ListeningInfo domainEvent);
+
+        bool CheckProcessAndProviderByCatalog(string provider, int processID);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.Infrastructure.JsonRepo
+{
+    internal interface IDrivePressureChecker
+    {
+        bool CheckFileAvaibility();
+        void CheckFileLimitAndHandle();
+    }
+}

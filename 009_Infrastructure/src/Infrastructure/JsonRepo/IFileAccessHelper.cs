@@ -1,0 +1,8 @@
+namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.Infrastructure.JsonRepo
+{
+    internal interface IFileAccessHelper
+    {
+        string GetFileName();
+        string GetFilePath();
+    }
+}
