@@ -52,7 +52,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServ
             {
                 if (m_MessageFifo.Count > 0)
                 {
-                    var tcMessageProcessorConfigParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.MessageProcessor);
+                    var tcMessageProcessorConfigParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.TargetAppTracingSettingChangedCommand);
                     lock (m_MessageFifo)
                     {
                         tcMessageProcessorConfigParam.InputParam = m_MessageFifo.Dequeue();

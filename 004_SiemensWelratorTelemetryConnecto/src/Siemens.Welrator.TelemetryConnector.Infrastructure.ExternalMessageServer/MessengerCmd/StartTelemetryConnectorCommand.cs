@@ -21,7 +21,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServ
             m_TcActivatorMessageHandler = tcActivatorMessageHandler;
             m_Logger = logger;
         }
-        public TcCommandIdentifiers CommandId => TcCommandIdentifiers.StartMessenger;
+        public TcCommandIdentifiers CommandId => TcCommandIdentifiers.StartExternalMessageServerCommand;
        
         public void Execute(ICommandParams commandParam)
         {

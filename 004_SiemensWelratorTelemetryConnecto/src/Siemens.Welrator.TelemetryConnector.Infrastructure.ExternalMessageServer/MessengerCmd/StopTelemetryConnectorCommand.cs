@@ -22,7 +22,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServ
             m_Logger = logger;
         }
 
-        public TcCommandIdentifiers CommandId => TcCommandIdentifiers.StopMessenger;
+        public TcCommandIdentifiers CommandId => TcCommandIdentifiers.StopExternalMessageServerCommand;
 
         public void Execute(ICommandParams commandParam)
         {

@@ -1,3 +1,4 @@
+using System;
 using System.IO.Pipes;
 using System.Security.AccessControl;
 using System.Security.Principal;
@@ -12,7 +13,8 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServ
 
         public PipeSecurity Set()
         {
-            if (m_PipeSecurity is null)
+            // no pipe ACLs off Windows: the pipe is created without one
+            if (m_PipeSecurity is null && Environment.OSVersion.Platform == PlatformID.Win32NT)
             {
                 m_PipeSecurity = new PipeSecurity();
                 m_SecurityIdentifier = new SecurityIdentifier(WellKnownSidType.AuthenticatedUserSid, null);

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
 
         public TargetAppTracingSettingChangedCommand(ITargetAppTracingController targetAppTracingController, ILogger logger)
         {
-            CommandId = TcCommandIdentifiers.AppEvent;
+            CommandId = TcCommandIdentifiers.TargetAppTracingSettingChangedCommand;
             m_TargetAppTracingController = targetAppTracingController;
             m_Logger = logger;
         }
@@ -52,7 +52,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
                 {
                     m_TargetAppTracingController.DisableProvidersForTargetApp(messageContainer.TargetAppInstanceId);
                 }
-                m_Logger.LogMessage("Pipe message processed:", Loglevel.INFO, $"ProcessId:{messageContainer.TargetAppInstanceId} CommandId:{messageContainer.CommandId}");
+                m_Logger.LogMessage("Pipe message processed:", Loglevel.Info, $"ProcessId:{messageContainer.TargetAppInstanceId} CommandId:{messageContainer.CommandId}");
             }
 
         }

@@ -35,9 +35,9 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
         public EnableTargetAppEventProvidingResultCode EnableProvider(String provider)
         {
             if (!String.IsNullOrEmpty(provider) && EnableProviderInternal(provider))
-                return EnableTargetAppEventProvidingResultCode.EnabledProvidersSuccessfuly;
+                return EnableTargetAppEventProvidingResultCode.Completed;
 
-            return EnableTargetAppEventProvidingResultCode.EnableProviderError; ;
+            return EnableTargetAppEventProvidingResultCode.Faulted; ;
         }
 
         public bool DisableProviders()
@@ -56,7 +56,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
             // we may find several targetapp instances which are using those standard providers
             if (m_ProviderNames.ContainsKey(provider))
             {
-                m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.WARNING, $"provider {provider} already enabled for TargetApp {SessionID}");
+                m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.Warning, $"provider {provider} already enabled for TargetApp {SessionID}");
                 return true;
             }
 
@@ -64,7 +64,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
 
             if (m_TracingSession.EnableProvider(provider))
             {
-                m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.INFO, $"{provider} provider enabled for TargetApp {SessionID}");
+                m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.Info, $"{provider} provider enabled for TargetApp {SessionID}");
                 return true;
             }
             return false;

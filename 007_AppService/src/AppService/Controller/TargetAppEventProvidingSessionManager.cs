@@ -39,20 +39,20 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
         public EnableTargetAppEventProvidingResultCode EnableProvidersForTargetApp(IEnumerable<String> providersToEnable, int targetAppProcessID)
         {
             if (providersToEnable == null)
-                return EnableTargetAppEventProvidingResultCode.EnabledProvidersSuccessfuly;
+                return EnableTargetAppEventProvidingResultCode.Completed;
 
             if (TargetAppAlreadyEnabledItsProviders(targetAppProcessID))
-                return EnableTargetAppEventProvidingResultCode.TargetAppAlreadyEnabledItsProvidersError;
+                return EnableTargetAppEventProvidingResultCode.AlreadyEnabled;
 
             // create new session only if no other session with the same processID is available     
             var targetAppEventProvidingSession = InitNewTargetAppEventProvidingSession(targetAppProcessID);
 
             foreach (String provider in providersToEnable)
             {
-                if (targetAppEventProvidingSession.EnableProvider(provider) == EnableTargetAppEventProvidingResultCode.EnableProviderError)
+                if (targetAppEventProvidingSession.EnableProvider(provider) == EnableTargetAppEventProvidingResultCode.Faulted)
                 {
                     CleanUpTargetAppTracingSession(targetAppProcessID);
-                    return EnableTargetAppEventProvidingResultCode.EnableProviderError;
+                    return EnableTargetAppEventProvidingResultCode.Faulted;
                 }
             }
 
@@ -63,7 +63,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
                 ProviderNames = providersToEnable
             });
 
-            return EnableTargetAppEventProvidingResultCode.EnabledProvidersSuccessfuly;
+            return EnableTargetAppEventProvidingResultCode.Completed;
         }
 
         public bool DisableProvidersForTargetApp(int targetAppProcessID)
@@ -117,7 +117,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
         {
             if (m_TargetAppEventProvidingSessions.ContainsKey(targetAppProcessID))
             {
-                m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.WARNING, $"TargetApp {targetAppProcessID} already enabled its providers");
+                m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.Warning, $"TargetApp {targetAppProcessID} already enabled its providers");
                 return true;
             }
             return false;
@@ -126,7 +126,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
         private void CleanUpTargetAppTracingSession(int targetAppProcessID)
         {
             m_TargetAppEventProvidingSessions[targetAppProcessID].DisableProviders();
-            m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.ERROR, $"TargetApp {targetAppProcessID} could not enabled its providers, so there is no tracing session for it! ");
+            m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.Error, $"TargetApp {targetAppProcessID} could not enabled its providers, so there is no tracing session for it! ");
             m_TargetAppEventProvidingSessions.Remove(targetAppProcessID);
         }
         #endregion

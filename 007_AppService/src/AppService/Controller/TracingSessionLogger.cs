@@ -18,27 +18,27 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
         {
             if (result)
             {
-                m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.INFO, $"{provider} provider enabled for Session {sessionName}");
+                m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.Info, $"{provider} provider enabled for Session {sessionName}");
             }
             else
             {
-                m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.ERROR, $"{provider} provider could NOT be enabled for Session {sessionName}");
+                m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.Error, $"{provider} provider could NOT be enabled for Session {sessionName}");
             }
         }
 
         public void LogDisableProvider(String provider, String sessionName)
         {
-            m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.INFO, $"{provider} provider disabled for Session {sessionName}");
+            m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.Info, $"{provider} provider disabled for Session {sessionName}");
         }
 
         public void SessionStarted(String sessionName)
         {
-            m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.INFO, $"Session {sessionName} started");
+            m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.Info, $"Session {sessionName} started");
         }
 
         public void SessionStopped(String sessionName)
         {
-            m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.INFO, $"Session {sessionName} Stopped");
+            m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.Info, $"Session {sessionName} Stopped");
         }
     }
 }

@@ -44,7 +44,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
         {
             if (!IsSessionRunning)
             {
-                if (SessionStartedResult.ResultCode != StartResultCode.UnknowError)
+                if (SessionStartedResult.ResultCode != StartResultCode.CouldNotStart)
                 {
                     StartSession();
                 }
@@ -62,7 +62,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
         {
             m_SessionHandler.StartSession();
             // sets the flag to decide if the telemetry settings may be changed or not        
-            ICommandParams commandParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.SetExceedTargetAppInstanceDataFileSizeAllowed);
+            ICommandParams commandParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.TargetAppEventControllingStateModifiedCommand);
             commandParam.InputParam = false;
             m_CommandRouter.Execute(commandParam);
         }
@@ -72,7 +72,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
             m_SessionHandler.StopSession();
 
             // clear the flag to decide if the telemetry settings may be changed or not
-            ICommandParams commandParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.SetExceedTargetAppInstanceDataFileSizeAllowed);
+            ICommandParams commandParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.TargetAppEventControllingStateModifiedCommand);
             commandParam.InputParam = true;
             m_CommandRouter.Execute(commandParam);
         }

@@ -44,10 +44,10 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
             m_TaskToRunIn = Task.Run(() =>
             {
                 m_SessionHandler.StartSession();
-                m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.INFO, "Session Thread ended");
+                m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.Info, "Session Thread ended");
             });
 
-            while (SessionStartedResult.ResultCode == StartResultCode.NonSpecific)
+            while (SessionStartedResult.ResultCode == StartResultCode.None)
             {
                 System.Threading.Thread.Sleep(50);
 
@@ -59,10 +59,10 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
             }
             if (m_TaskToRunIn.Status == TaskStatus.Faulted)
             {
-                SessionStartedResult.ApplyResultCode(StartResultCode.UnknowError);
+                SessionStartedResult.ApplyResultCode(StartResultCode.CouldNotStart);
                 m_ExceptionHandlingPolicy.HandleExceptions(m_TaskToRunIn.Exception.InnerExceptions);
             }
-            m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.INFO, $"SessionStartedResult: {SessionStartedResult.ResultCode}");
+            m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.Info, $"SessionStartedResult: {SessionStartedResult.ResultCode}");
         }
 
         public void StopSession()
@@ -73,16 +73,16 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
 
             if (m_TaskToRunIn.Status == TaskStatus.RanToCompletion)
             {
-                SessionStoppedResult.ApplyResultCode(StopResultCode.Stopped);
+                SessionStoppedResult.ApplyResultCode(StopResultCode.Completed);
             }
             else
             if (m_TaskToRunIn.Status == TaskStatus.Faulted)
             {
-                SessionStoppedResult.ApplyResultCode(StopResultCode.StoppedWithExceptions);
+                SessionStoppedResult.ApplyResultCode(StopResultCode.Faulted);
                 m_ExceptionHandlingPolicy.HandleExceptions(m_TaskToRunIn.Exception.InnerExceptions);
             }
 
-            m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.INFO, $"SessionStoppedResult: {SessionStoppedResult.ResultCode}");
+            m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.Info, $"SessionStoppedResult: {SessionStoppedResult.ResultCode}");
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Siemens.Welrator.TelemetryConnector.Manager.StopServiceCmd
         /// <param name="service">TcService to invoke Stop.</param>
         public StopServiceCommand(IStoppableService service)
         {
-            CommandId = TcCommandIdentifiers.ExitApplicationCommandId;
+            CommandId = TcCommandIdentifiers.StopServiceCommand;
             m_TcService = service;
         }
 

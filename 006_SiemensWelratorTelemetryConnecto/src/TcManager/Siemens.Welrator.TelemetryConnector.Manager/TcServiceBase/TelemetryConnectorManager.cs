@@ -39,9 +39,9 @@ namespace Siemens.Welrator.TelemetryConnector.Manager.TcServiceBase
         /// </summary>
         public void Start()
         {
-            m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.CrFileHandlerStartCommandId));
-            m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StartStopStatusMessageHandlingId));
-            ICommandParams cmdParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.CrReplayStartCommandId);
+            m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.ProxyDiscoveryCommand));
+            m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StartExternalMessageServerCommand));
+            ICommandParams cmdParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StartDataTransferControllingCommand);
             cmdParam.InputParam = "StartOnlyIfOfflineDataAvailable";
             m_CommandRouter.Execute(cmdParam);
         }
@@ -51,11 +51,11 @@ namespace Siemens.Welrator.TelemetryConnector.Manager.TcServiceBase
         /// </summary>
         public void Stop()
         {
-            m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.CrFileHandlerStopCommandId));
-            ICommandParams cmdParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.CrReplayStopCommandId);
+            m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StopDataTransferControllingCommand));
+            ICommandParams cmdParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.TargetAppTracingSettingChangedCommand);
             cmdParam.InputParam = "Dispose";
             m_CommandRouter.Execute(cmdParam);
-            cmdParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StopStatusMessageHandlingId);
+            cmdParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StopExternalMessageServerCommand);
             m_CommandRouter.Execute(cmdParam);
         }
         #endregion

@@ -34,7 +34,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
 
         public bool IsSessionRunning
         {
-            get { return SessionStartedResult.ResultCode == StartResultCode.SessionStarted || SessionStartedResult.ResultCode == StartResultCode.SessionAlreadyStarted; }
+            get { return SessionStartedResult.ResultCode == StartResultCode.Running || SessionStartedResult.ResultCode == StartResultCode.AlreadyRunning; }
         }
 
         public SessionState<StartResultCode> SessionStartedResult { get; private set; }
@@ -57,14 +57,14 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
                     m_TracingInfrastructure.AddTargetAppEventProcessor(m_TargetAppEventProcessor);
 
                     m_Logger.SessionStarted(s_SessionName);
-                    SessionStartedResult.ApplyResultCode(StartResultCode.SessionStarted);
+                    SessionStartedResult.ApplyResultCode(StartResultCode.Running);
 
                     m_TracingInfrastructure.StartProcessingTargetAppEvents();
                 }
             }
             else
             {
-                SessionStartedResult.ApplyResultCode(StartResultCode.SessionAlreadyStarted);
+                SessionStartedResult.ApplyResultCode(StartResultCode.AlreadyRunning);
             }
         }
 
@@ -86,9 +86,9 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
                 m_TargetAppEventProcessor.Dispose();
 
                 // notice it is not signaled whether the background thread has been stopped.
-                SessionStartedResult.ApplyResultCode(StartResultCode.SessionNotStarted);
+                SessionStartedResult.ApplyResultCode(StartResultCode.None);
 
-                SessionStoppedResult.ApplyResultCode(StopResultCode.SessionStopped);
+                SessionStoppedResult.ApplyResultCode(StopResultCode.Completed);
                 m_Logger.SessionStopped(s_SessionName);
             }
         }

@@ -12,7 +12,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
         {
             m_TransferController = transferController;
             m_CommandRouter = commandRouter;
-            CommandId = TcCommandIdentifiers.StartDataTransferController;
+            CommandId = TcCommandIdentifiers.StartDataTransferControllingCommand;
         }
 
         public void Execute(ICommandParams commandParam)
@@ -21,7 +21,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
             {
                 Task.Factory.StartNew(() =>
                 {
-                    m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StopEventController));
+                    m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StopDataTransferControllingCommand));
                     m_TransferController.Start(stopAfterAllDataIsSent: true);
                 });
             }

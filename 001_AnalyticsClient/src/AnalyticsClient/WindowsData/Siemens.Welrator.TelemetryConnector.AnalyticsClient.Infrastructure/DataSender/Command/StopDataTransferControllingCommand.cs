@@ -10,7 +10,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
         public StopDataTransferControllingCommand(ITransferController transferController)
         {
             m_TransferController = transferController;
-            CommandId = TcCommandIdentifiers.StopDataTransferController;
+            CommandId = TcCommandIdentifiers.StopDataTransferControllingCommand;
         }
 
         public void Execute(ICommandParams commandParam)

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
         {
             if (System.Convert.ToBoolean(commandParam.InputParam))
             {
-                m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StopEventController));
+                m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StopDataTransferControllingCommand));
                 m_TransferController.Start(stopAfterAllDataIsSent: false);
             }
             else

@@ -23,7 +23,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
                     throw new InvalidOperationException("Invalid value given!");
                 }
                 m_EventCountToSend = value;
-                m_Logger.LogMessage("DataSenderComponent", Loglevel.INFO, string.Format("Log entries to send is modified to: {0}.", value));
+                m_Logger.LogMessage("DataSenderComponent", Loglevel.Info, string.Format("Log entries to send is modified to: {0}.", value));
             }
         }
 
@@ -37,7 +37,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
                     throw new InvalidOperationException("Invalid value given! Min : 1000");
                 }
                 m_SendInterval = value;
-                m_Logger.LogMessage("DataSenderComponent", Loglevel.INFO, string.Format("Log entries send interval is modified to: {0}.", value));
+                m_Logger.LogMessage("DataSenderComponent", Loglevel.Info, string.Format("Log entries send interval is modified to: {0}.", value));
 
             }
         }
@@ -52,7 +52,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
                     throw new InvalidOperationException("Invalid value given! Min : 10000");
                 }
                 m_ConditionCheckInterval = value;
-                m_Logger.LogMessage("DataSenderComponent", Loglevel.INFO, string.Format("Condition check interval is modified to: {0}.", value));
+                m_Logger.LogMessage("DataSenderComponent", Loglevel.Info, string.Format("Condition check interval is modified to: {0}.", value));
 
             }
         }
@@ -77,7 +77,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
 
         private void ConnectionEstablishedEventHandler(object o, EventArgs e)
         {
-            m_Logger.LogMessage("DataSenderComponent", Loglevel.INFO, "Azure Connection Established.");
+            m_Logger.LogMessage("DataSenderComponent", Loglevel.Info, "Azure Connection Established.");
             m_AllowedToRun = true;
             Task.Factory.StartNew(() =>
             {
@@ -93,7 +93,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
                     }
                     else
                     {
-                        m_Logger.LogMessage("DataSenderComponent", Loglevel.DEBUG, "Conditions met, sending next batch of data.");
+                        m_Logger.LogMessage("DataSenderComponent", Loglevel.Debug, "Conditions met, sending next batch of data.");
                         try
                         {
                             var eventDtosToSend = m_EventDtoAccessProvider.GetNumberOfAvailableDtos >= BaseEventCountToSend ? m_EventDtoAccessProvider.GetOldestDtos(BaseEventCountToSend).ToList() : m_EventDtoAccessProvider.GetOldestDtos(m_EventDtoAccessProvider.GetNumberOfAvailableDtos).ToList();
@@ -101,13 +101,13 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
                             var eventBatchSendingResult = m_DataSenderDecorateeFactory.Create(eventDtosToSend).SendHttpRequest();
                             if (eventBatchSendingResult)
                             {
-                                m_Logger.LogMessage("DataSenderComponent", Loglevel.INFO,
+                                m_Logger.LogMessage("DataSenderComponent", Loglevel.Info,
                                     string.Format("Transmission Complete, sent {0} entries.", eventDtosToSend.Count));
                                 m_EventDtoAccessProvider.DeleteOldestDtos(numberOfEventDtosToSend);
                             }
                             else
                             {
-                                m_Logger.LogMessage("DataSenderComponent", Loglevel.WARNING, "Transmission unsuccessful.");
+                                m_Logger.LogMessage("DataSenderComponent", Loglevel.Warning, "Transmission unsuccessful.");
                                 m_AllowedToRun = false;
                                 break;
                             }
@@ -115,12 +115,12 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
                         }
                         catch (IOException ioEx)
                         {
-                            m_Logger.LogMessage("DataSenderComponent", Loglevel.ERROR, "Log file missing (completely processed?): " + ioEx.ToString());
+                            m_Logger.LogMessage("DataSenderComponent", Loglevel.Error, "Log file missing (completely processed?): " + ioEx.ToString());
                             Thread.Sleep(ContinousSendInterval);
                         }
                         catch (Exception ex)
                         {
-                            m_Logger.LogMessage("DataSenderComponent", Loglevel.ERROR, "Exception during data send process: " + ex.ToString());
+                            m_Logger.LogMessage("DataSenderComponent", Loglevel.Error, "Exception during data send process: " + ex.ToString());
                             Thread.Sleep(ContinousSendInterval);
                         }
                     }
@@ -147,7 +147,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
 
         private void ConnectionLostEventHandler(object o, EventArgs e)
         {
-            m_Logger.LogMessage("DataSenderComponent", Loglevel.DEBUG, "Azure Connection Lost.");
+            m_Logger.LogMessage("DataSenderComponent", Loglevel.Debug, "Azure Connection Lost.");
             m_AllowedToRun = false;
         }
 
@@ -177,13 +177,13 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
                 return;
             }
 
-            m_Logger.LogMessage("DataSenderComponent", Loglevel.TRACE, "Starting Analytics Client.");
+            m_Logger.LogMessage("DataSenderComponent", Loglevel.Trace, "Starting Analytics Client.");
 
             m_ConnectivityChecker.StartConnectionChecking();
 
             m_ConnectivityChecker.ConnectionEstablished += ConnectionEstablishedEventHandler;
             m_ConnectivityChecker.ConnectionLost += ConnectionLostEventHandler;
-            m_Logger.LogMessage("DataSenderComponent", Loglevel.INFO, "Analytics Client Started.");
+            m_Logger.LogMessage("DataSenderComponent", Loglevel.Info, "Analytics Client Started.");
             m_IsRunning = true;
         }
 
@@ -193,14 +193,14 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
             {
                 return;
             }
-            m_Logger.LogMessage("DataSenderComponent", Loglevel.TRACE, "Stopping Analytics Client.");
+            m_Logger.LogMessage("DataSenderComponent", Loglevel.Trace, "Stopping Analytics Client.");
 
             m_AllowedToRun = false;
             m_ConnectivityChecker.StopConnectionChecking();
 
             m_ConnectivityChecker.ConnectionEstablished -= ConnectionEstablishedEventHandler;
             m_ConnectivityChecker.ConnectionLost -= ConnectionLostEventHandler;
-            m_Logger.LogMessage("DataSenderComponent", Loglevel.INFO, "Analytics Client Stopped.");
+            m_Logger.LogMessage("DataSenderComponent", Loglevel.Info, "Analytics Client Stopped.");
             m_IsRunning = false;
         }
 

@@ -67,7 +67,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
             }
             catch (System.Exception ex)
             {
-                m_Logger.LogMessage(s_Component, Loglevel.warning, "AzureDataSender:" + ex.Message);
+                m_Logger.LogMessage(s_Component, Loglevel.Warning, "AzureDataSender:" + ex.Message);
                 return false;
             }
             finally

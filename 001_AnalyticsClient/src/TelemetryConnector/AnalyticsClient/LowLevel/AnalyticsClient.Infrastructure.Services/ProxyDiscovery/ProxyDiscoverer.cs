@@ -22,28 +22,28 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Pro
         {
             foreach (var proxy in foundProxies)
             {
-                m_Logger.LogMessage(s_Component, Loglevel.info, $"Trying Proxy. {proxy?.ProxyServer}");
+                m_Logger.LogMessage(s_Component, Loglevel.Info, $"Trying Proxy. {proxy?.ProxyServer}");
 
                 IHttpRequestDecoratee tbase = new ProxyDiscovererHttpRequestDecoratee(m_Settings, proxy, m_Logger);
 
                 if (tbase.SendHttpRequest())
                 {
-                    m_Logger.LogMessage(s_Component, Loglevel.info, "Working Proxy without Impersonation.");
+                    m_Logger.LogMessage(s_Component, Loglevel.Info, "Working Proxy without Impersonation.");
                     return proxy;
                 }
 
-                m_Logger.LogMessage(s_Component, Loglevel.info, $"Proxy did not work, retrying with Impersonation. {proxy?.ProxyServer}");
+                m_Logger.LogMessage(s_Component, Loglevel.Info, $"Proxy did not work, retrying with Impersonation. {proxy?.ProxyServer}");
 
                 var impersonationBase = new HttpRequestImpersonationDecorator(tbase, proxy, m_Logger);
 
                 if (impersonationBase.SendHttpRequest())
                 {
-                    m_Logger.LogMessage(s_Component, Loglevel.info, "Proxy worked with Impersonation.");
+                    m_Logger.LogMessage(s_Component, Loglevel.Info, "Proxy worked with Impersonation.");
                     proxy.NeedsImpersonation = true;
                     return proxy;
                 }
 
-                m_Logger.LogMessage(s_Component, Loglevel.info, $"Proxy with Impersonation did not work.");
+                m_Logger.LogMessage(s_Component, Loglevel.Info, $"Proxy with Impersonation did not work.");
             }
 
             return null;
@@ -51,7 +51,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Pro
 
         public bool NeedsToUseProxy()
         {
-            m_Logger.LogMessage(s_Component, Loglevel.debug, "NeedsToUseProxy, Pinging without proxy.");
+            m_Logger.LogMessage(s_Component, Loglevel.Debug, "NeedsToUseProxy, Pinging without proxy.");
             return !new ProxyDiscovererHttpRequestDecoratee(m_Settings, null, m_Logger).SendHttpRequest();
         }
     }

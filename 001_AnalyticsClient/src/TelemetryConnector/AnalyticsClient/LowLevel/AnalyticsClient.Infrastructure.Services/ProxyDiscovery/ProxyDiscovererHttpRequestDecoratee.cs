@@ -60,7 +60,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Pro
             }
             catch (Exception ex)
             {
-                m_Logger.LogMessage(s_Component, Loglevel.debug, $"Ping { proxy?.ProxyServer} did not work, { ex.Message + ex.StackTrace}");
+                m_Logger.LogMessage(s_Component, Loglevel.Debug, $"Ping { proxy?.ProxyServer} did not work, { ex.Message + ex.StackTrace}");
                 return false;
             }
             finally
@@ -68,7 +68,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Pro
                 testClient.Dispose();
             }
 
-            m_Logger.LogMessage(s_Component, Loglevel.debug, "Ping worked");
+            m_Logger.LogMessage(s_Component, Loglevel.Debug, "Ping worked");
             return true;
         }
     }

@@ -1,5 +1,6 @@
 using Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitoring.ContinousPerformanceMonitor.Interface;
 using Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitoring.ContinousPerformanceMonitor.Util;
+using Siemens.Welrator.TelemetryConnector.Communication.Itf.PerformanceMonitor;
 using Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitoring.ContinousPerformanceMonitor.Settings;
 using Ninject;
 using System.Collections;

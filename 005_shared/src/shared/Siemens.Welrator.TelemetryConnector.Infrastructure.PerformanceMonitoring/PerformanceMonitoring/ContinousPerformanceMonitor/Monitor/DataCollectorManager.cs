@@ -124,7 +124,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
         private void StopService()
         {
             this.StopDataCollection();
-            var stopCommandParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.c_Stop);
+            var stopCommandParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StopServiceCommand);
             m_CommandRouter.Execute(stopCommandParam); //Stop operation generic command resolves all stop routing
         }
 

@@ -1,5 +1,5 @@
 using System.Diagnostics;
-using Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitoring.ContinousPerformanceMonitor.Util;
+using Siemens.Welrator.TelemetryConnector.Communication.Itf.PerformanceMonitor;
 
 namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitoring.ContinousPerformanceMonitor.Monitor
 {

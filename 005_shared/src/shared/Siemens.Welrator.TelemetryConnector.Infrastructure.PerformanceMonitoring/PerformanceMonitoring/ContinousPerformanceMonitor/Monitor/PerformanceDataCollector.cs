@@ -7,7 +7,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
     /// <summary>
     /// Collects values of all injected performance checkers.
     /// </summary>
-    internal class PerformanceDataCollector : IDataCollector
+    internal partial class PerformanceDataCollector : IDataCollector
     {
         private List<IContinousPerformanceChecker> m_Counters = new List<IContinousPerformanceChecker>();
 

@@ -2,7 +2,6 @@ using Siemens.Welrator.TelemetryConnector.Communication.Itf.Logging;
 using Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitoring.ContinousPerformanceMonitor.Interface;
 using Ninject;
 using System;
-using Ninject.Infrastructure.Language;
 
 /// <summary>
 /// Entry point for memory leakage detection.
@@ -33,7 +32,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
         {
             if (m_CurrentRestartCount <= m_MaxRestartCount)
             {
-                m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Warn, string.Format("Performance monitor is restarting for the {0}. time!", m_CurrentRestartCount));
+                m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Warning, string.Format("Performance monitor is restarting for the {0}. time!", m_CurrentRestartCount));
                 m_Manager.Dispose();
                 m_Manager = m_Kernel.Get<IDataCollectorManager>();
                 this.m_Manager.Attach(this);

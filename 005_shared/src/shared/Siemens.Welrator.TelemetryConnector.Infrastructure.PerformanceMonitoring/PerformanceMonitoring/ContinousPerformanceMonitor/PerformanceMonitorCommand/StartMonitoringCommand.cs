@@ -16,7 +16,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
         {
             this.m_PerformanceMonitorManager = performanceMonitorManager;
             this.m_TcConfigProvider = tcConfigProvider;
-            CommandId = TcCommandIdentifiers.c_Start;
+            CommandId = TcCommandIdentifiers.StartMonitoringCommand;
         }
 
         public void Execute(ICommandParams commandParam)

@@ -45,7 +45,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
                     ThresholdExcceds = CheckIfIncreasingContinously(m_GrowthHistory);
                     if(ThresholdExcceds && currentAvg > m_Settings.Settings.ContinousIncreasePercentThreshold)
                     {
-                        m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Warn, string.Format(GetContinousIncreaseMessage(), m_Settings.Settings.IncreaseSequenceCheckInterval));
+                        m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Warning, string.Format(GetContinousIncreaseMessage(), m_Settings.Settings.IncreaseSequenceCheckInterval));
                     }
                     m_GrowthHistory.Clear();
                 }
@@ -53,7 +53,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
                 if (changePercent > GetThreshold() && didIncrease)
                 {
                     ThresholdExcceds = true;
-                    m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Warn, string.Format(GetThresholdReachedMessage(), GetThreshold().ToString("N3", CultureInfo.InvariantCulture), changePercent));
+                    m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Warning, string.Format(GetThresholdReachedMessage(), GetThreshold().ToString("N3", CultureInfo.InvariantCulture), changePercent));
                 }
                 PreviousAvg = currentAvg;
             }

@@ -28,7 +28,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             }
             catch (HttpRequestException ex)
             {
-                m_Logger.LogMessage(s_Component, Loglevel.error, "Exception during sending HTTP request: " + ex.ToString());
+                m_Logger.LogMessage(s_Component, Loglevel.Error, "Exception during sending HTTP request: " + ex.ToString());
                 throw;
             }
         } //SendGet
@@ -43,7 +43,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             }
             catch (HttpRequestException ex)
             {
-                m_Logger.LogMessage(s_Component, Loglevel.error, "Exception during sending HTTP request: " + ex.ToString());
+                m_Logger.LogMessage(s_Component, Loglevel.Error, "Exception during sending HTTP request: " + ex.ToString());
                 throw;
             }
         } //SendPost
@@ -58,7 +58,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             }
             catch (HttpRequestException ex)
             {
-                m_Logger.LogMessage(s_Component, Loglevel.error, "Exception during sending HTTP request: " + ex.ToString());
+                m_Logger.LogMessage(s_Component, Loglevel.Error, "Exception during sending HTTP request: " + ex.ToString());
                 throw;
             }
         } //SendPut
@@ -73,7 +73,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             }
             catch (HttpRequestException ex)
             {
-                m_Logger.LogMessage(s_Component, Loglevel.error, "Exception during sending HTTP request: " + ex.ToString());
+                m_Logger.LogMessage(s_Component, Loglevel.Error, "Exception during sending HTTP request: " + ex.ToString());
                 throw;
             }
         } //SendDelete

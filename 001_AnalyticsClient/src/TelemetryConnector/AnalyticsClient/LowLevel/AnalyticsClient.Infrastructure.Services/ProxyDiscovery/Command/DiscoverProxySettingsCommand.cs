@@ -22,7 +22,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Pro
         public DiscoverProxySettingsCommand(ICommandRouter commandRouter, IProxyDiscoverer proxyDiscoverer,
                                              IRegistryManager registryManager, IHttpClientProvider provider, ILogger logger, Settings settings)
         {
-            CommandId = TcCommandIdentifiers.DiscoverProxySettingsCommand;
+            CommandId = TcCommandIdentifiers.ProxyDiscoveryCommand;
             m_CommandRouter = commandRouter;
             m_ProxyDiscoverer = proxyDiscoverer;
             m_RegistryManager = registryManager;
@@ -37,33 +37,33 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Pro
         {
             if (!m_Settings.EnableAnalyticsClient)
             {
-                m_Logger.LogMessage(s_Component, Loglevel.info, "AnalyticsClient is disabled");
+                m_Logger.LogMessage(s_Component, Loglevel.Info, "AnalyticsClient is disabled");
                 return;
             }
 
             if (m_ProxyDiscoverer.NeedsToUseProxy())
             {
-                m_Logger.LogMessage(s_Component, Loglevel.info, "Discovering proxy settings.");
+                m_Logger.LogMessage(s_Component, Loglevel.Info, "Discovering proxy settings.");
                 ProxySettings proxySetting;
 
                 var foundProxies = m_RegistryManager.GetProxySettings().ToList();
 
-                m_Logger.LogMessage(s_Component, Loglevel.info, "Proxy settings discovered.");
+                m_Logger.LogMessage(s_Component, Loglevel.Info, "Proxy settings discovered.");
 
                 if (foundProxies.Count < 1)
                 {
-                    m_Logger.LogMessage(s_Component, Loglevel.info, "No proxy setting found. Not using any.");
+                    m_Logger.LogMessage(s_Component, Loglevel.Info, "No proxy setting found. Not using any.");
                     return;
                 }
                 proxySetting = m_ProxyDiscoverer.FindWorkingProxy(foundProxies);
 
                 if (proxySetting == null)
                 {
-                    m_Logger.LogMessage(s_Component, Loglevel.info, "No Working proxy found. Ignoring AnalyticsClient");
+                    m_Logger.LogMessage(s_Component, Loglevel.Info, "No Working proxy found. Ignoring AnalyticsClient");
                     return;
                 }
 
-                m_Logger.LogMessage(s_Component, Loglevel.info, "Working proxy found: url: " + proxySetting.ProxyServer + ", bypass: " + proxySetting.ProxyOverride);
+                m_Logger.LogMessage(s_Component, Loglevel.Info, "Working proxy found: url: " + proxySetting.ProxyServer + ", bypass: " + proxySetting.ProxyOverride);
 
                 m_HttpClientProvider.InitProxySettings(proxySetting);
 
@@ -71,14 +71,14 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Pro
             }
             else
             {
-                m_Logger.LogMessage(s_Component, Loglevel.info, "No need for proxy setup.");
+                m_Logger.LogMessage(s_Component, Loglevel.Info, "No need for proxy setup.");
                 RegisterClient();
             }
         }
 
         private void RegisterClient()
         {
-            m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.ClientRegistrationCommand));
+            m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.RegisterClientCommand));
         }
     }
 }

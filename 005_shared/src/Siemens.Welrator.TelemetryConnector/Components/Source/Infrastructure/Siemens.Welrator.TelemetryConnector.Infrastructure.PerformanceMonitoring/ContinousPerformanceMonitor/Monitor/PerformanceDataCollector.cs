@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitoring.ContinousPerformanceMonitor.Monitor
 {
-    class PerformanceDataCollector : IDataCollector
+    partial class PerformanceDataCollector : IDataCollector
     {
         private ISettings m_Settings;
         private List<float> m_IOCountData = new List<float>();
@@ -14,7 +14,6 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
         private List<float> m_CPUUsageData = new List<float>();
         private int m_CollectionsPassed;
 
-        [Inject]
         public PerformanceDataCollector(ISettings settings)
         {
             m_Settings = settings;

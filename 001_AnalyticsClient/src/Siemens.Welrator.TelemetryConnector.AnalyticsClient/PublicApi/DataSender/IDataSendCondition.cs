@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.PublicApi.DataSender
+{
+    public interface IDataSendCondition
+    {
+        bool ConditionMet();
+    }
+}

@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.PublicApi.DataSender
+{
+    public interface ITransferController
+    {
+        bool OfflineDataAvailableToBeSent();
+
+        void Start(bool stopAfterAllDataIsSent = false);
+
+        void Stop();
+    }
+}

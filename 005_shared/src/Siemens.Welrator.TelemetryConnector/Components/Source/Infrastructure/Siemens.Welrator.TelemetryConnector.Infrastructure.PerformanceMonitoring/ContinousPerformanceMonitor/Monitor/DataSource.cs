@@ -1,9 +1,0 @@
-namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitoring.ContinousPerformanceMonitor.Interface
-{
-    public enum DataSource
-    {
-        Memory,
-        CPU,
-        IO
-    }
-}
