@@ -12,7 +12,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.Infrastru
 
         public void Initialize(string configName)
         {
-            string confFile = Path.Combine(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "_Meta"), configName);
+            string confFile = Path.Combine(Path.Combine(Path.GetDirectoryName(new System.Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath), "_Meta"), configName);
             string json = File.ReadAllText(confFile);
             m_Settings = JsonConvert.DeserializeObject<Dictionary<string, string>>(json);
         }

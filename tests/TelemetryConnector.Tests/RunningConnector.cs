@@ -1,0 +1,102 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Pipes;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Microsoft.Diagnostics.Tracing.Session;
+using Newtonsoft.Json;
+using Ninject;
+using Siemens.Welrator.TelemetryConnector.Communication.Itf.PerformanceMonitor;
+using Siemens.Welrator.TelemetryConnector.DependencyInjector;
+using Siemens.Welrator.TelemetryConnector.TargetAppEventController.Infrastructure.JsonRepo;
+
+namespace Siemens.Welrator.TelemetryConnector.Tests
+{
+    /// <summary>
+    /// The connector as the service joins it (TelemetryModulesActivator), started on an empty event log,
+    /// with what a target application does to it: pipe messages and events on the ETW transport.
+    /// </summary>
+    internal sealed class RunningConnector : IDisposable
+    {
+        public static readonly string LogFile = new FileAccessHelper().GetFilePath() + new FileAccessHelper().GetFileName();
+
+        private bool m_Stopped;
+
+        public RunningConnector(IStoppableService service = null)
+        {
+            File.Delete(LogFile);
+            Activator = new TelemetryModulesActivator { TcService = service };
+            Activator.GetActivatedTelemetryConnector.Start();
+        }
+
+        public TelemetryModulesActivator Activator { get; }
+
+        public IKernel Kernel => (IKernel)typeof(TelemetryModulesActivator)
+            .GetField("m_StandardKernel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Activator);
+
+        public static void SendToPipe(object message, int connectTimeout = 5000)
+        {
+            using (var pipe = new NamedPipeClientStream(".", "TelemetryConnectorPipe", PipeDirection.Out))
+            {
+                pipe.Connect(connectTimeout);
+                byte[] bytes = Encoding.UTF8.GetBytes(message as string ?? JsonConvert.SerializeObject(message));
+                pipe.Write(bytes, 0, bytes.Length);
+            }
+        }
+
+        public static void Emit(int processId, string provider, string eventName, object payload)
+        {
+            using (var udp = new UdpClient())
+            {
+                byte[] datagram = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new
+                {
+                    ProviderName = provider, EventName = eventName, ProcessID = processId, TimeStamp = DateTime.UtcNow, Payload = payload
+                }));
+                udp.Send(datagram, datagram.Length, "127.0.0.1", LoopbackTransport.Port);
+            }
+        }
+
+        public static bool WaitUntil(Func<bool> condition, int milliseconds = 10000)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.ElapsedMilliseconds > milliseconds)
+                {
+                    return false;
+                }
+                Thread.Sleep(50);
+            }
+            return true;
+        }
+
+        public void Stop()
+        {
+            if (!m_Stopped)
+            {
+                m_Stopped = true;
+                Activator.GetActivatedTelemetryConnector.Stop();
+            }
+        }
+
+        public void Dispose()
+        {
+            Stop();
+        }
+    }
+
+    internal class StoppableService : IStoppableService
+    {
+        public string ServiceName { get; set; } = "TelemetryConnector";
+
+        public int StopRequests;
+
+        public void InitiateStop()
+        {
+            Interlocked.Increment(ref StopRequests);
+        }
+    }
+}

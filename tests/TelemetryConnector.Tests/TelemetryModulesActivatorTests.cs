@@ -1,0 +1,34 @@
+using System;
+using System.IO.Pipes;
+using System.Linq;
+using Siemens.Welrator.TelemetryConnector.Communication.Itf.CommandFramework;
+using Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppService.Itf;
+using Xunit;
+
+namespace Siemens.Welrator.TelemetryConnector.Tests
+{
+    public class TelemetryModulesActivatorTests
+    {
+        [Fact]
+        public void StartedConnectorTakesTracingSettingsOverThePipeAndStopsListeningOnStop()
+        {
+            using (var connector = new RunningConnector(new StoppableService()))
+            {
+                var everyCommand = Enum.GetValues(typeof(TcCommandIdentifiers)).Cast<TcCommandIdentifiers>().Skip(1);
+                Assert.Equal(everyCommand, connector.Kernel.GetAll<ITcCommand>().Select(c => c.CommandId).OrderBy(id => id));
+
+                RunningConnector.SendToPipe(new { CommandId = "tcTelemetryEnabled", TargetAppInstanceId = 4711, Data = new { eventSources = "ProvA,ProvB" } });
+                var controller = connector.Kernel.Get<ITargetAppTracingController>();
+                var session = connector.Kernel.Get<ITracingSession>();
+                var catalog = connector.Kernel.Get<IListeningCatalog>();
+                Assert.True(RunningConnector.WaitUntil(() => session.IsSessionRunning && catalog.CheckProcessAndProviderByCatalog("ProvB", 4711)));
+                Assert.True(controller.TracingIsActive);
+                Assert.False(catalog.CheckProcessAndProviderByCatalog("ProvB", 4712));
+
+                connector.Stop();
+                Assert.False(controller.TracingIsActive);
+                Assert.ThrowsAny<Exception>(() => RunningConnector.SendToPipe("{}", 300));
+            }
+        }
+    }
+}
