@@ -45,6 +45,8 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
                 byte[] bytes = Encoding.UTF8.GetBytes(message as string ?? JsonConvert.SerializeObject(message));
                 pipe.Write(bytes, 0, bytes.Length);
             }
+            // the server takes one message per connection, then listens anew
+            Thread.Sleep(1000);
         }
 
         public static void Emit(int processId, string provider, string eventName, object payload)

@@ -68,7 +68,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
         public void StopSession()
         {
             m_SessionHandler.StopSession();
-            Task.WaitAll(m_TaskToRunIn);
+            Task.WaitAny(m_TaskToRunIn);
             // analyze result
 
             if (m_TaskToRunIn.Status == TaskStatus.RanToCompletion)

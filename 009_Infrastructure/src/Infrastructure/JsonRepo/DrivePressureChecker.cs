@@ -18,8 +18,8 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.Infrastru
 
             m_FileWithPath = m_FileaccessHelper.GetFilePath() + m_FileaccessHelper.GetFileName();
 
-            m_MaxFileSize = int.Parse(m_TcConfigProvider.Get("DrivePressureMaxFileSize"));
-            m_RequiredDriveFreeSpace = int.Parse(m_TcConfigProvider.Get("RequiredDriveFreeSpace"));
+            m_MaxFileSize = long.Parse(m_TcConfigProvider.Get("DrivePressureMaxFileSize"));
+            m_RequiredDriveFreeSpace = long.Parse(m_TcConfigProvider.Get("RequiredDriveFreeSpace"));
         }
 
         public bool CheckFileAvaibility()
