@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Pipes;
@@ -8,6 +9,7 @@ using System.Text;
 using System.Threading;
 using Microsoft.Diagnostics.Tracing.Session;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Ninject;
 using Siemens.Welrator.TelemetryConnector.Communication.Itf.PerformanceMonitor;
 using Siemens.Welrator.TelemetryConnector.DependencyInjector;
@@ -23,12 +25,26 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
     {
         public static readonly string LogFile = new FileAccessHelper().GetFilePath() + new FileAccessHelper().GetFileName();
 
+        private static readonly string s_SettingsFile = Path.Combine(Path.GetDirectoryName(
+            new Uri(typeof(TelemetryModulesActivator).Assembly.CodeBase).LocalPath), "_Meta", "TcConfig.json");
+
+        private readonly string m_ShippedSettings = File.ReadAllText(s_SettingsFile);
         private bool m_Stopped;
 
-        public RunningConnector(IStoppableService service = null)
+        /// <param name="settings">values that replace the shipped ones while this connector runs</param>
+        public RunningConnector(IStoppableService service = null, object settings = null, bool keepLog = false)
         {
-            File.Delete(LogFile);
-            Activator = new TelemetryModulesActivator { TcService = service };
+            if (!keepLog)
+            {
+                File.Delete(LogFile);
+            }
+            var merged = JsonConvert.DeserializeObject<Dictionary<string, string>>(m_ShippedSettings);
+            foreach (var setting in JObject.FromObject(settings ?? new object()).Properties())
+            {
+                merged[setting.Name] = (string)setting.Value;
+            }
+            File.WriteAllText(s_SettingsFile, JsonConvert.SerializeObject(merged));
+            Activator = new TelemetryModulesActivator { TcService = service ?? new StoppableService() };
             Activator.GetActivatedTelemetryConnector.Start();
         }
 
@@ -87,6 +103,7 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
         public void Dispose()
         {
             Stop();
+            File.WriteAllText(s_SettingsFile, m_ShippedSettings);
         }
     }
 

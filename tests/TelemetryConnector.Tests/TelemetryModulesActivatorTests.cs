@@ -12,7 +12,7 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
         [Fact]
         public void StartedConnectorTakesTracingSettingsOverThePipeAndStopsListeningOnStop()
         {
-            using (var connector = new RunningConnector(new StoppableService()))
+            using (var connector = new RunningConnector())
             {
                 var everyCommand = Enum.GetValues(typeof(TcCommandIdentifiers)).Cast<TcCommandIdentifiers>().Skip(1);
                 Assert.Equal(everyCommand, connector.Kernel.GetAll<ITcCommand>().Select(c => c.CommandId).OrderBy(id => id));

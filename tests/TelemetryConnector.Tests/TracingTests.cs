@@ -14,7 +14,7 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
         [Fact]
         public void EventsOfTheEnabledProvidersOfATargetAppAreStoredAsJsonLines()
         {
-            using (var connector = new RunningConnector(new StoppableService()))
+            using (var connector = new RunningConnector())
             {
                 RunningConnector.SendToPipe("not a message");
                 RunningConnector.SendToPipe(new { CommandId = "tcTelemetryEnabled", TargetAppInstanceId = 4711, Data = new { eventSources = "ProvA,ProvB" } });

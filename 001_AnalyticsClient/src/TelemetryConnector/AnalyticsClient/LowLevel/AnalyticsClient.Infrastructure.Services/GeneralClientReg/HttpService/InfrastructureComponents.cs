@@ -1,4 +1,5 @@
 using Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.GeneralClientReg.HttpService.Interface;
+using Siemens.Welrator.TelemetryConnector.Communication.Itf.ApplicationSettings;
 using Newtonsoft.Json;
 using System.Diagnostics.CodeAnalysis;
 using System.Net.Http;
@@ -11,9 +12,9 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
     {
         public string EndpointBaseUrl { get; set; }
 
-        public AzureBaseUrl()
+        public AzureBaseUrl(ITcConfigProvider tcConfigProvider)
         {
-            EndpointBaseUrl = "https://telemetry-endpoint.example/";
+            EndpointBaseUrl = tcConfigProvider.Get("AzureBaseUrl");
         }
     }
 
