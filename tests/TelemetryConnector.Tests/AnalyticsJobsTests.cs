@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
+using Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppService.Itf;
 using Xunit;
 
 namespace Siemens.Welrator.TelemetryConnector.Tests
@@ -47,6 +48,8 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
                 using (var connector = new RunningConnector(settings: settings))
                 {
                     RunningConnector.SendToPipe(new { CommandId = "tcTelemetryEnabled", TargetAppInstanceId = 4711, Data = new { eventSources = "ProvA" } });
+                    var session = connector.Kernel.Get<ITracingSession>();
+                    Assert.True(RunningConnector.WaitUntil(() => session.IsSessionRunning));
                     for (int i = 1; i <= 5; i++)
                     {
                         RunningConnector.Emit(4711, "ProvA", "Event" + i, new { Sequence = i });

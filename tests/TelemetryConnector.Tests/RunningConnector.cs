@@ -28,6 +28,12 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
         private static readonly string s_SettingsFile = Path.Combine(Path.GetDirectoryName(
             new Uri(typeof(TelemetryModulesActivator).Assembly.CodeBase).LocalPath), "_Meta", "TcConfig.json");
 
+        static RunningConnector()
+        {
+            // every connector of the run keeps thread-pool threads in its loops (pipe, session, monitor, transfer)
+            ThreadPool.SetMinThreads(32, 32);
+        }
+
         private readonly string m_ShippedSettings = File.ReadAllText(s_SettingsFile);
         private bool m_Stopped;
 
@@ -39,6 +45,8 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
                 File.Delete(LogFile);
             }
             var merged = JsonConvert.DeserializeObject<Dictionary<string, string>>(m_ShippedSettings);
+            // the monitor watches the service's own process, which a test host is not: a test that monitors names this process
+            merged["PerformanceMonitoringEnabled"] = "false";
             foreach (var setting in JObject.FromObject(settings ?? new object()).Properties())
             {
                 merged[setting.Name] = (string)setting.Value;
@@ -62,7 +70,7 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
                 pipe.Write(bytes, 0, bytes.Length);
             }
             // the server takes one message per connection, then listens anew
-            Thread.Sleep(1000);
+            Thread.Sleep(2000);
         }
 
         public static void Emit(int processId, string provider, string eventName, object payload)
@@ -102,8 +110,14 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
 
         public void Dispose()
         {
-            Stop();
-            File.WriteAllText(s_SettingsFile, m_ShippedSettings);
+            try
+            {
+                Stop();
+            }
+            finally
+            {
+                File.WriteAllText(s_SettingsFile, m_ShippedSettings);
+            }
         }
     }
 

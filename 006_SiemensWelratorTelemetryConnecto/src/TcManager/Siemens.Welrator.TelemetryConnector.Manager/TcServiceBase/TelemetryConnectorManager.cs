@@ -44,6 +44,7 @@ namespace Siemens.Welrator.TelemetryConnector.Manager.TcServiceBase
             ICommandParams cmdParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StartDataTransferControllingCommand);
             cmdParam.InputParam = "StartOnlyIfOfflineDataAvailable";
             m_CommandRouter.Execute(cmdParam);
+            m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StartMonitoringCommand));
         }
 
         /// <summary>

@@ -118,7 +118,10 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
         {
 
             //Collect checkers(including history data), send them to the processor to process the data inside
-            m_DataProcessor.RunProcessorJobs(m_DataCollector.GetCounters());
+            if (m_DataProcessor.RunProcessorJobs(m_DataCollector.GetCounters()))
+            {
+                StopService();
+            }
         }
 
         private void StopService()
