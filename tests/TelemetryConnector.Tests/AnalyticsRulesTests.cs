@@ -100,9 +100,7 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
         {
             public Transfer(bool registered, bool tracingActive, int stored)
             {
-                var files = new TempFileAccess();
-                var storage = new JsonFileStorage(files, new DrivePressureChecker(new ConfigStub { ["DrivePressureMaxFileSize"] = "1048576", ["RequiredDriveFreeSpace"] = "0" }, files));
-                Repo = new TargetAppEventController.Infrastructure.JsonRepo.JsonTargetAppDtoRepo(null, storage);
+                Repo = new JsonTargetAppDtoRepo(null, StorageTests.Storage(new TempFileAccess()));
                 for (int i = 0; i < stored; i++)
                 {
                     Repo.AddTargetAppEvent(new TargetApplicationEventDto { ["event"] = "e" + i });

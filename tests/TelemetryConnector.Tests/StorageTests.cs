@@ -8,7 +8,7 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
 {
     public class StorageTests
     {
-        private static JsonFileStorage Storage(TempFileAccess files, string maxFileSize = "10485760", string requiredFreeSpace = "1048576")
+        internal static JsonFileStorage Storage(TempFileAccess files, string maxFileSize = "10485760", string requiredFreeSpace = "1048576")
         {
             var config = new ConfigStub { ["DrivePressureMaxFileSize"] = maxFileSize, ["RequiredDriveFreeSpace"] = requiredFreeSpace };
             return new JsonFileStorage(files, new DrivePressureChecker(config, files));
