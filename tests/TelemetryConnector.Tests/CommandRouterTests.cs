@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Threading;
 using Siemens.Welrator.TelemetryConnector.CommandFramework;
 using Siemens.Welrator.TelemetryConnector.Communication.Itf.CommandFramework;
+using Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServer.MessageProcessing;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -20,9 +22,15 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
 
             public List<object> Inputs { get; } = new List<object>();
 
+            public int Duration { get; set; }
+
+            public int Finished;
+
             public void Execute(ICommandParams commandParam)
             {
                 Inputs.Add(commandParam.InputParam);
+                Thread.Sleep(Duration);
+                Finished++;
             }
         }
 
@@ -43,6 +51,24 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
             Assert.Equal(TcCommandIdentifiers.StartMonitoringCommand, param.CommandId);
             Assert.Equal(new object[] { "go" }, start.Inputs);
             Assert.Empty(stop.Inputs);
+        }
+
+        [Fact]
+        public void MessageProcessorStopsOnlyOnceTheMessageBeingProcessedIsDoneAndProcessesNoMore()
+        {
+            var tracing = new RecordingCommand(TcCommandIdentifiers.TargetAppTracingSettingChangedCommand) { Duration = 500 };
+            var router = new CommandRouter();
+            router.Add(tracing);
+            var processor = new TcMessageProcessor(router);
+            processor.Start();
+            processor.AddItemToProcess("first");
+            processor.AddItemToProcess("second");
+            Assert.True(RunningConnector.WaitUntil(() => tracing.Inputs.Count == 1));
+
+            processor.Stop();
+            Assert.Equal(1, tracing.Finished);
+            Thread.Sleep(300);
+            Assert.Equal(new object[] { "first" }, tracing.Inputs);
         }
     }
 }

@@ -61,7 +61,7 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
         public IKernel Kernel => (IKernel)typeof(TelemetryModulesActivator)
             .GetField("m_StandardKernel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Activator);
 
-        public static void SendToPipe(object message, int connectTimeout = 5000)
+        public static void SendToPipe(object message, int connectTimeout = 5000, int waitAfter = 2000)
         {
             using (var pipe = new NamedPipeClientStream(".", "TelemetryConnectorPipe", PipeDirection.Out))
             {
@@ -70,7 +70,7 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
                 pipe.Write(bytes, 0, bytes.Length);
             }
             // the server takes one message per connection, then listens anew
-            Thread.Sleep(2000);
+            Thread.Sleep(waitAfter);
         }
 
         public static void Emit(int processId, string provider, string eventName, object payload)

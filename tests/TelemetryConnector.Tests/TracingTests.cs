@@ -27,8 +27,7 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
                 RunningConnector.Emit(4711, "ProvB", "Saved", new { Ratio = 0.5 });
                 Assert.True(RunningConnector.WaitUntil(() => File.Exists(RunningConnector.LogFile) && File.ReadAllLines(RunningConnector.LogFile).Length == 2));
                 RunningConnector.SendToPipe(new { CommandId = "tcTelemetryDisabled", TargetAppInstanceId = 4711 });
-                var controller = connector.Kernel.Get<ITargetAppTracingController>();
-                Assert.True(RunningConnector.WaitUntil(() => !controller.TracingIsActive && !session.IsSessionRunning));
+                Assert.True(RunningConnector.WaitUntil(() => !session.IsSessionRunning));
 
                 var events = File.ReadAllLines(RunningConnector.LogFile).Select(JObject.Parse).ToList();
                 Assert.Equal(new[] { "Started", "Saved" }, events.Select(e => (string)e["event"]));

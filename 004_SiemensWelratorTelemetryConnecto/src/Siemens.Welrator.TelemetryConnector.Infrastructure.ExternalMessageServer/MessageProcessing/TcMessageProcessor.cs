@@ -12,6 +12,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServ
         private bool process;
         Queue<string> m_MessageFifo;
         private ICommandRouter m_CommandRouter;
+        private Task m_ProcessTask;
 
         public TcMessageProcessor(ICommandRouter commandRouter)
         {
@@ -40,11 +41,13 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServ
         public void Start()
         {
             process = true;
-            Task.Run(() => { Process(); });
+            m_ProcessTask = Task.Run(() => { Process(); });
         }
         public void Stop()
         {
             process = false;
+            // the message being processed is finished before the stop goes on
+            Task.WaitAny(m_ProcessTask);
         }
         private void Process()
         {

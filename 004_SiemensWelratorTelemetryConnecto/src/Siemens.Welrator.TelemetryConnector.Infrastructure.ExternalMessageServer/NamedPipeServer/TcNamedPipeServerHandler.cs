@@ -14,6 +14,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServ
         private NamedPipeServerStream m_Stream;
         private ITcMessageProcessor m_TcMessageProcessor;
         private ILogger m_Logger;
+        private readonly object m_ReInitLock = new object();
 
         public TcNamedPipeServerHandler(ITcMessageProcessor tcMessageProcessor, ILogger logger)
         {
@@ -38,7 +39,11 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServ
         {
             try
             {
-                m_ReInitPipe = false;
+                // a message being read at the stop does not make the stopped handler listen again
+                lock (m_ReInitLock)
+                {
+                    m_ReInitPipe = false;
+                }
                 m_Stream.Close();
                 m_Stream = null;
                 m_TcMessageProcessor.Stop();
@@ -89,14 +94,26 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServ
                     m_Stream.Close();
                     m_Stream = null;
 
-                    m_Stream = new NamedPipeServerStream(c_ReciverName, PipeDirection.In, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 255, 0, m_SecurityInitializer.Set());
-                    m_Stream.BeginWaitForConnection(WaitForConnectionCallBack, m_Stream);
+                    lock (m_ReInitLock)
+                    {
+                        if (m_ReInitPipe)
+                        {
+                            m_Stream = new NamedPipeServerStream(c_ReciverName, PipeDirection.In, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 255, 0, m_SecurityInitializer.Set());
+                            m_Stream.BeginWaitForConnection(WaitForConnectionCallBack, m_Stream);
+                        }
+                    }
                 }
             }
             catch (Exception ex)
             {
                 m_Logger.LogMessage("Exception in TcNamedPipeServerHandler - WaitForConnectionCallBack", Loglevel.Error, ex.Message);
-                StartInternal();
+                lock (m_ReInitLock)
+                {
+                    if (m_ReInitPipe)
+                    {
+                        StartInternal();
+                    }
+                }
             }
         }
     }

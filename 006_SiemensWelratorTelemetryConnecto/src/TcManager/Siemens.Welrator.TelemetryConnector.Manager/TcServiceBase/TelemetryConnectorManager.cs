@@ -52,12 +52,13 @@ namespace Siemens.Welrator.TelemetryConnector.Manager.TcServiceBase
         /// </summary>
         public void Stop()
         {
-            m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StopDataTransferControllingCommand));
-            ICommandParams cmdParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.TargetAppTracingSettingChangedCommand);
+            // pipe messages stop first and the data transfer last: a message being processed and the disposed tracing sessions start the transfer
+            ICommandParams cmdParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StopExternalMessageServerCommand);
+            m_CommandRouter.Execute(cmdParam);
+            cmdParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.TargetAppTracingSettingChangedCommand);
             cmdParam.InputParam = "Dispose";
             m_CommandRouter.Execute(cmdParam);
-            cmdParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StopExternalMessageServerCommand);
-            m_CommandRouter.Execute(cmdParam);
+            m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StopDataTransferControllingCommand));
         }
         #endregion
     }
