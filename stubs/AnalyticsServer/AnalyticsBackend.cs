@@ -158,7 +158,7 @@ public class AnalyticsBackend
             return 401;
         }
 
-        string expectedResource = HttpUtility.UrlEncode(client.QueuePath.Trim("messages".ToCharArray()));
+        string expectedResource = HttpUtility.UrlEncode(client.QueuePath.Remove(client.QueuePath.Length - "messages".Length));
         string expectedSignature = Convert.ToBase64String(new HMACSHA256(Encoding.UTF8.GetBytes(client.SASKey))
             .ComputeHash(Encoding.UTF8.GetBytes(resource + "\n" + expiry)));
         if (keyName != clientId || resource != expectedResource || HttpUtility.UrlDecode(signature) != expectedSignature

@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Win32;
 using Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure;
+using Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.DataSender.Connectivity;
 using Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.GeneralClientReg.HttpService;
 using Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.GeneralClientReg.Registry;
 using Siemens.Welrator.TelemetryConnector.AnalyticsClient.PublicApi;
@@ -100,6 +102,17 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
         public Task StartConnectionChecking() { Starts++; return Task.CompletedTask; }
         public bool StopConnectionChecking() { Stops++; return false; }
         public void Establish() => ConnectionEstablished?.Invoke(this, EventArgs.Empty);
+        public void Lose() => ConnectionLost?.Invoke(this, EventArgs.Empty);
+    }
+
+    /// <summary>Counts the pings; the network is always there.</summary>
+    internal class CountingPinger : IPinger
+    {
+        public int Pings;
+
+        public void CheckNetwork() => Interlocked.Increment(ref Pings);
+        public bool IsConnectedToInternet() => true;
+        public bool HasGoodResponseTime(long responseThresholdMillis) => true;
     }
 
     /// <summary>Sends a batch by recording its size.</summary>

@@ -9,6 +9,7 @@ using System.Threading;
 using System.Web;
 using Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.DataSender;
 using Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.DataSender.Conditions;
+using Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.DataSender.ConnectivityChecker;
 using Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.DataSender.DataSource;
 using Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.GeneralClientReg;
 using Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.GeneralClientReg.DTO;
@@ -28,10 +29,10 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
 {
     public class AnalyticsRulesTests
     {
-        private static Settings Settings(string hostToPing = "http://127.0.0.1:1/ping", string baseEventCountToSend = "2") => new Settings(new ConfigStub
+        private static Settings Settings(string hostToPing = "http://127.0.0.1:1/ping", string baseEventCountToSend = "2", string connectionCheckInterval = "10000") => new Settings(new ConfigStub
         {
             ["EnableAnalyticsClient"] = "true", ["HostToPing"] = hostToPing, ["BaseEventCountToSend"] = baseEventCountToSend,
-            ["ContinousSendIntervalMS"] = "1000", ["ConditionCheckIntervalMS"] = "10000", ["ConnectionCheckIntervalMS"] = "10000", ["PingerTimeoutMS"] = "3000"
+            ["ContinousSendIntervalMS"] = "1000", ["ConditionCheckIntervalMS"] = "10000", ["ConnectionCheckIntervalMS"] = connectionCheckInterval, ["PingerTimeoutMS"] = "3000"
         });
 
         [Fact]
@@ -94,6 +95,10 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
             string signature = Convert.ToBase64String(new HMACSHA256(Encoding.UTF8.GetBytes("secret"))
                 .ComputeHash(Encoding.UTF8.GetBytes(match.Groups[1].Value + "\n" + match.Groups[3].Value)));
             Assert.Equal(signature, HttpUtility.UrlDecode(match.Groups[2].Value));
+
+            // only the "messages" ending is cut off, not its letters at either end
+            string sales = new TokenGenerator().CreateToken(new CloudSettings("sb://ns/sales/messages", "secret", "abc"));
+            Assert.StartsWith("SharedAccessSignature sr=" + HttpUtility.UrlEncode("sb://ns/sales/") + "&", sales);
         }
 
         private class Transfer
@@ -153,6 +158,33 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
             Assert.True(RunningConnector.WaitUntil(() => transfer.Checker.Stops == 1));
             Assert.Equal(new[] { 2, 1 }, transfer.Sender.Batches);
             Assert.Equal(0, transfer.Repo.ActualCountOfTargetAppEvents);
+        }
+
+        [Fact]
+        public void CheckingAndTransferStartedAgainRunOneLoopEach()
+        {
+            var pinger = new CountingPinger();
+            var checker = new ConnectivityChecker(pinger, Settings(connectionCheckInterval: "200"));
+            checker.StartConnectionChecking();
+            Assert.True(RunningConnector.WaitUntil(() => pinger.Pings > 0));
+            checker.StartConnectionChecking();
+            int pings = pinger.Pings;
+            Thread.Sleep(2000);
+            checker.StopConnectionChecking();
+            // one loop pings at most once an interval
+            Assert.InRange(pinger.Pings - pings, 1, 2000 / 200 + 2);
+
+            // a connection lost and established again while the sending loop sleeps: the earlier loop does not send beside the new one
+            var transfer = new Transfer(true, false, 20);
+            transfer.Controller.Start();
+            transfer.Checker.Establish();
+            Assert.True(RunningConnector.WaitUntil(() => transfer.Sender.Batches.Count == 1));
+            transfer.Checker.Lose();
+            transfer.Checker.Establish();
+            Thread.Sleep(2500);
+            transfer.Controller.Stop();
+            // one batch a second from the new loop
+            Assert.InRange(transfer.Sender.Batches.Count, 3, 4);
         }
 
         [Fact]

@@ -26,18 +26,20 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
 
             m_ShouldRun = true;
 
+            // the loop watches its own token: a later start cancels it, whatever token the field holds then
+            CancellationToken pingCancellationToken = m_PingCancellationToken;
             m_PingingTask = Task.Factory.StartNew(() =>
            {
-               while (m_ShouldRun && !m_PingCancellationToken.IsCancellationRequested)
+               while (m_ShouldRun && !pingCancellationToken.IsCancellationRequested)
                {
                    if (m_ShouldRun)
                    {
-                       m_PingCancellationToken.ThrowIfCancellationRequested();
+                       pingCancellationToken.ThrowIfCancellationRequested();
                        CheckConnection();
                    }
                    Thread.Sleep(m_ConnectionCheckInterval);
                }
-           }, m_PingCancellationToken);
+           }, pingCancellationToken);
 
             return m_PingingTask;
         }
@@ -69,7 +71,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
             if (m_PingingTask != null)
             {
                 m_ShouldRun = false;
-                m_CancellationTokenSource.CancelAfter(1000);
+                m_CancellationTokenSource.Cancel();
                 m_HasConnection = false;
                 m_CancellationTokenSource.Dispose();
                 m_PingingTask = null;

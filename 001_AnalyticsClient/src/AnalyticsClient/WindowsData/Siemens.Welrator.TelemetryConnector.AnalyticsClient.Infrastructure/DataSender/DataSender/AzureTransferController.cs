@@ -79,9 +79,11 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
         {
             m_Logger.LogMessage("DataSenderComponent", Loglevel.Info, "Azure Connection Established.");
             m_AllowedToRun = true;
+            // a loop of an earlier connection that wakes up after this one is established ends instead of sending beside the new one
+            int sendingLoop = ++m_SendingLoop;
             Task.Factory.StartNew(() =>
             {
-                while (m_AllowedToRun)
+                while (m_AllowedToRun && sendingLoop == m_SendingLoop)
                 {
                     if (!AllConditionsMet())
                     {
@@ -209,6 +211,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
         private IHttpRequestDecorateeFactory<IList<TargetApplicationEventDto>> m_DataSenderDecorateeFactory;
         private IEnumerable<IDataSendCondition> m_SendConditions;
         private volatile bool m_AllowedToRun;
+        private volatile int m_SendingLoop;
 
         private bool m_StopAfterAllDataIsSent;
 

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
             var week_in_seconds = 7 * 24 * 60 * 60; // token will be valid for 1 week
 
             string expiry = Convert.ToString((int)timeStamp.TotalSeconds + week_in_seconds);
-            string queuePath = cloudSettings.QueuePath.Trim("messages".ToCharArray());
+            string queuePath = cloudSettings.QueuePath.EndsWith("messages", StringComparison.Ordinal) ? cloudSettings.QueuePath.Remove(cloudSettings.QueuePath.Length - "messages".Length) : cloudSettings.QueuePath;
             string stringToSign = HttpUtility.UrlEncode(queuePath) + "\n" + expiry;
 
             HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(sasKey));

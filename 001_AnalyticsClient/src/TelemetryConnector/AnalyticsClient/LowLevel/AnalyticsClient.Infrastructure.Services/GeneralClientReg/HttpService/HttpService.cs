@@ -54,7 +54,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
 
             try
             {
-                return m_httpServiceBase.SendRequest<T>(HttpMethod.Post, endpoint, payload).GetAwaiter().GetResult();
+                return m_httpServiceBase.SendRequest<T>(HttpMethod.Put, endpoint, payload).GetAwaiter().GetResult();
             }
             catch (HttpRequestException ex)
             {
