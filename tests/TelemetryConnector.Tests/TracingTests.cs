@@ -17,6 +17,7 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
             using (var connector = new RunningConnector())
             {
                 RunningConnector.SendToPipe("not a message");
+                RunningConnector.SendToPipe(new { CommandId = "tcTelemetryEnabled", TargetAppInstanceId = 4711 });
                 RunningConnector.SendToPipe(new { CommandId = "tcTelemetryEnabled", TargetAppInstanceId = 4711, Data = new { eventSources = "ProvA,ProvB" } });
                 var session = connector.Kernel.Get<ITracingSession>();
                 Assert.True(RunningConnector.WaitUntil(() => session.IsSessionRunning));

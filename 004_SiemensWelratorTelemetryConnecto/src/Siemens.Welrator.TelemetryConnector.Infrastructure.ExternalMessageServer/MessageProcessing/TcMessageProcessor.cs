@@ -61,7 +61,14 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServ
                         tcMessageProcessorConfigParam.InputParam = m_MessageFifo.Dequeue();
                     }
 
-                    m_CommandRouter.Execute(tcMessageProcessorConfigParam);
+                    try
+                    {
+                        m_CommandRouter.Execute(tcMessageProcessorConfigParam);
+                    }
+                    catch (Exception)
+                    {
+                        // a message whose command fails does not stop the processing of the next ones
+                    }
                 }
                 else
                 {

@@ -109,6 +109,8 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServ
                 m_Logger.LogMessage("Exception in TcNamedPipeServerHandler - WaitForConnectionCallBack", Loglevel.Error, ex.Message);
                 lock (m_ReInitLock)
                 {
+                    // the failed connection's stream is closed, else the single pipe instance stays taken and no new one can listen
+                    m_Stream?.Close();
                     if (m_ReInitPipe)
                     {
                         StartInternal();
