@@ -50,6 +50,11 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
             Assert.False(growing.Check(new List<float> { 101 }));
             Assert.True(growing.Check(new List<float> { 102 }));
 
+            var growingBelowTheThreshold = new PercentChangeCalculator(DataSource.Memory, Settings(), new NoLogger());
+            Assert.False(growingBelowTheThreshold.Check(new List<float> { 10 }));
+            Assert.False(growingBelowTheThreshold.Check(new List<float> { 11 }));
+            Assert.False(growingBelowTheThreshold.Check(new List<float> { 12 }));
+
             var wavering = new PercentChangeCalculator(DataSource.Memory, Settings(), new NoLogger());
             Assert.False(wavering.Check(new List<float> { 100 }));
             Assert.False(wavering.Check(new List<float> { 101 }));

@@ -63,15 +63,22 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
             //Configuration values
             m_InspectInterval = m_Settings.Settings.collectionsBeforeInspection;
             m_CollectInterval =  m_Settings.Settings.sampleCollectionPeriodMilis;
+            // a collection started again after a stop gets a new token; the loop watches its own
+            if (m_TokenSource.IsCancellationRequested)
+            {
+                m_TokenSource = new CancellationTokenSource();
+                m_Token = m_TokenSource.Token;
+            }
+            CancellationToken token = m_Token;
             return Task.Factory.StartNew(() =>
             {
-                m_Token.ThrowIfCancellationRequested();
-                while (!m_Token.IsCancellationRequested)
+                token.ThrowIfCancellationRequested();
+                while (!token.IsCancellationRequested)
                 {
                     this.OnCollectSample();
                     Thread.Sleep(m_CollectInterval);
                 }
-            }, m_Token);
+            }, token);
         }
 
         public bool StopDataCollection()

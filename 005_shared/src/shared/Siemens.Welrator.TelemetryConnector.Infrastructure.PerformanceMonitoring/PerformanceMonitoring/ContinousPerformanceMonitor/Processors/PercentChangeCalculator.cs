@@ -42,8 +42,8 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
                 if (m_CheckCount == m_Settings.Settings.IncreaseSequenceCheckInterval)
                 {
                     m_CheckCount = 0;
-                    ThresholdExcceds = CheckIfIncreasingContinously(m_GrowthHistory);
-                    if(ThresholdExcceds && currentAvg > m_Settings.Settings.ContinousIncreasePercentThreshold)
+                    ThresholdExcceds = CheckIfIncreasingContinously(m_GrowthHistory) && currentAvg > m_Settings.Settings.ContinousIncreasePercentThreshold;
+                    if(ThresholdExcceds)
                     {
                         m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Warning, string.Format(GetContinousIncreaseMessage(), m_Settings.Settings.IncreaseSequenceCheckInterval));
                     }
