@@ -42,8 +42,11 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
     {
         public List<string> Calls { get; } = new List<string>();
 
+        /// <summary>A provider the technology fails to enable.</summary>
+        public string Refused { get; set; }
+
         public IDisposable CreateTracingSession(string sessionName) => new MemoryStream();
-        public bool EnableProvider(string provider) { Calls.Add("enable " + provider); return true; }
+        public bool EnableProvider(string provider) { Calls.Add("enable " + provider); return provider != Refused; }
         public bool DisableProvider(string provider) { Calls.Add("disable " + provider); return true; }
         public void AddTargetAppEventProcessor(ITargetAppEventProcessor targetAppEventProcessor) { }
         public void StartProcessingTargetAppEvents() { }

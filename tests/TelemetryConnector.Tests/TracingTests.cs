@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Siemens.Welrator.TelemetryConnector.CommandFramework;
+using Siemens.Welrator.TelemetryConnector.Infrastructure.Logging;
 using Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppService.Controller;
 using Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppService.Itf;
 using Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppService.Tasking;
@@ -82,6 +83,19 @@ namespace Siemens.Welrator.TelemetryConnector.Tests
             session.StopSession();
             Assert.Equal(StartResultCode.None, session.SessionStartedResult.ResultCode);
             Assert.Equal(StopResultCode.Completed, session.SessionStoppedResult.ResultCode);
+        }
+
+        [Fact]
+        public void ProviderTheTechnologyRefusesFaultsTheTargetAppsEnableAndLeavesNoProviderEnabled()
+        {
+            var technology = new RecordingTechnologySession { Refused = "B" };
+            var session = new TracingSession(new ProcessorStub(), technology, null);
+            var manager = new TargetAppEventProvidingSessionManager(session, new ListeningCatalog(), new NoLogger());
+            session.StartSession();
+
+            Assert.Equal(EnableTargetAppEventProvidingResultCode.Faulted, manager.EnableProvidersForTargetApp(new[] { "A", "B" }, 4711));
+            Assert.False(session.HasEnabledProviders);
+            Assert.False(manager.HasActiveProvidingSessions);
         }
 
         [Fact]

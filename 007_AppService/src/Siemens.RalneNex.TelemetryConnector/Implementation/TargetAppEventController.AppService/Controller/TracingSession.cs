@@ -98,8 +98,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
             bool enableProviderSucceeded = false;
             if (IsSessionRunning && !string.IsNullOrEmpty(provider))
             {
-                EnableProviderIfNotAlreadyEnabled(provider);
-                enableProviderSucceeded = true;
+                enableProviderSucceeded = EnableProviderIfNotAlreadyEnabled(provider);
             }
 
             return enableProviderSucceeded;
