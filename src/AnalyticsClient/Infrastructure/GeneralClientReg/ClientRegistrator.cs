@@ -32,7 +32,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             m_Logger = logger;
         }
 
-        public Dictionary<string, Guid> GetChallangeRequestObject()
+        public Dictionary<string, Guid> GetChallengeRequestObject()
         {
             return new Dictionary<string, Guid>
             {
@@ -109,8 +109,8 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
         public IChallengeDTO<ulong> RequestChallenge()
         {
 
-            Dictionary<string, Guid> challangeRequest = GetChallangeRequestObject();
-            HttpResponseMediator<ChallengeDTO<ulong>> response = m_HttpService.SendPost<ChallengeDTO<ulong>>("register", challangeRequest);
+            Dictionary<string, Guid> challengeRequest = GetChallengeRequestObject();
+            HttpResponseMediator<ChallengeDTO<ulong>> response = m_HttpService.SendPost<ChallengeDTO<ulong>>("register", challengeRequest);
             switch (response.StatusCode)
             {
                 case HttpStatusCode.Accepted:

@@ -9,7 +9,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServ
     internal class TcNamedPipeServerHandler : ITcMessageGateHandler
     {
         private bool m_ReInitPipe;
-        private const string c_ReciverName = "TelemetryConnectorPipe";
+        private const string c_PipeName = "TelemetryConnectorPipe";
         private SecurityInitializer m_SecurityInitializer;
         private NamedPipeServerStream m_Stream;
         private ITcMessageProcessor m_TcMessageProcessor;
@@ -59,7 +59,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServ
         {
             try
             {
-                m_Stream = new NamedPipeServerStream(c_ReciverName, PipeDirection.In, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 255, 0, m_SecurityInitializer.Set());
+                m_Stream = new NamedPipeServerStream(c_PipeName, PipeDirection.In, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 255, 0, m_SecurityInitializer.Set());
                 m_Stream.BeginWaitForConnection(WaitForConnectionCallBack, m_Stream);
             }
             catch (Exception ex)
@@ -98,7 +98,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServ
                     {
                         if (m_ReInitPipe)
                         {
-                            m_Stream = new NamedPipeServerStream(c_ReciverName, PipeDirection.In, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 255, 0, m_SecurityInitializer.Set());
+                            m_Stream = new NamedPipeServerStream(c_PipeName, PipeDirection.In, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 255, 0, m_SecurityInitializer.Set());
                             m_Stream.BeginWaitForConnection(WaitForConnectionCallBack, m_Stream);
                         }
                     }

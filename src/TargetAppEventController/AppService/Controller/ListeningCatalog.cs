@@ -14,11 +14,11 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
         /// </summary>
         private IDictionary<int, HashSet<string>> m_TargetAppsWithProviders;
 
-        public void RegisterItem(ListeningInfo domainEvent)
+        public void RegisterItem(ListeningInfo listeningInfo)
         {
             if (m_IsReady)
             {
-                RegisterItemInternal(domainEvent);
+                RegisterItemInternal(listeningInfo);
             }
         }
 

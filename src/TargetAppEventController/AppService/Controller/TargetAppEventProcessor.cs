@@ -6,7 +6,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
     public class TargetAppEventProcessor : ITargetAppEventProcessor, IDisposable
     {
         private IListeningCatalog m_ListeningCatalog;
-        private ITargetAppEventDtoRepo m_TargetAppEventDtoRepo { get; }
+        private ITargetAppEventDtoRepo m_TargetAppEventDtoRepo;
 
         public TargetAppEventProcessor(IListeningCatalog listeningCatalog, ITargetAppEventDtoRepo targetAppEventDtoRepo)
         {

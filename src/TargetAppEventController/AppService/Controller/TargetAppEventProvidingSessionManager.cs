@@ -21,14 +21,14 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
 
         private ITracingSession m_TracingSession;
 
-        public TargetAppEventProvidingSessionManager(ITracingSession tracingSession, IListeningCatalog domainEventDispatcher, ILogger logger)
+        public TargetAppEventProvidingSessionManager(ITracingSession tracingSession, IListeningCatalog listeningCatalog, ILogger logger)
         {
-            if (tracingSession == null || domainEventDispatcher == null || logger == null)
+            if (tracingSession == null || listeningCatalog == null || logger == null)
             {
                 throw new ArgumentNullException("TargetAppEventProvidingSessionManager Constuctor.");
             }
             m_TracingSession = tracingSession;
-            m_ListeningCatalog = domainEventDispatcher;
+            m_ListeningCatalog = listeningCatalog;
             m_Logger = logger;
         }
 
@@ -92,9 +92,9 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
         public void Dispose()
         {
             // try to remove the sessions properly
-            foreach (var TargeApptEventProvidingSession in m_TargetAppEventProvidingSessions)
+            foreach (var targetAppEventProvidingSession in m_TargetAppEventProvidingSessions)
             {
-                TargeApptEventProvidingSession.Value.DisableProviders();
+                targetAppEventProvidingSession.Value.DisableProviders();
             }
             m_TargetAppEventProvidingSessions.Clear();
         }
@@ -103,11 +103,11 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
         /// Init a new empty targetapp event provider session and returns the reference for it
         /// </summary>
         /// <returns></returns>
-        private ITargetAppEventProvidingSession InitNewTargetAppEventProvidingSession(int targetAPpProcessID)
+        private ITargetAppEventProvidingSession InitNewTargetAppEventProvidingSession(int targetAppProcessID)
         {
-            var session = new TargetAppEventProvidingSession(targetAPpProcessID, m_TracingSession, m_Logger);
+            var session = new TargetAppEventProvidingSession(targetAppProcessID, m_TracingSession, m_Logger);
 
-            m_TargetAppEventProvidingSessions[targetAPpProcessID] = session;
+            m_TargetAppEventProvidingSessions[targetAppProcessID] = session;
 
             return session;
         }

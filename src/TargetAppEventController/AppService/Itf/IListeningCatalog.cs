@@ -6,7 +6,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
 
         void CleanCatalog();
 
-        void RegisterItem(ListeningInfo domainEvent);
+        void RegisterItem(ListeningInfo listeningInfo);
 
         bool CheckProcessAndProviderByCatalog(string provider, int processID);
     }

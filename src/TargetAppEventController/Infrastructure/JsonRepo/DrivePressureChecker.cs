@@ -9,29 +9,29 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.Infrastru
         long m_MaxFileSize;
 
         ITcConfigProvider m_TcConfigProvider;
-        IFileAccessHelper m_FileaccessHelper;
+        IFileAccessHelper m_FileAccessHelper;
 
-        public DrivePressureChecker(ITcConfigProvider tcConfigProvider, IFileAccessHelper fileaccessHelper)
+        public DrivePressureChecker(ITcConfigProvider tcConfigProvider, IFileAccessHelper fileAccessHelper)
         {
             m_TcConfigProvider = tcConfigProvider;
-            m_FileaccessHelper = fileaccessHelper;
+            m_FileAccessHelper = fileAccessHelper;
 
-            m_FileWithPath = m_FileaccessHelper.GetFilePath() + m_FileaccessHelper.GetFileName();
+            m_FileWithPath = m_FileAccessHelper.GetFilePath() + m_FileAccessHelper.GetFileName();
 
             m_MaxFileSize = long.Parse(m_TcConfigProvider.Get("DrivePressureMaxFileSize"));
             m_RequiredDriveFreeSpace = long.Parse(m_TcConfigProvider.Get("RequiredDriveFreeSpace"));
         }
 
-        public bool CheckFileAvaibility()
+        public bool CheckFileAvailability()
         {
-            bool fileIsAvaid = true;
+            bool fileIsAvailable = true;
 
             if (FileSizeUtility.GetTotalFreeSpace(m_FileWithPath) < m_RequiredDriveFreeSpace)
             {
-                fileIsAvaid = false;
+                fileIsAvailable = false;
             }
 
-            return fileIsAvaid;
+            return fileIsAvailable;
         }
 
         public void CheckFileLimitAndHandle()

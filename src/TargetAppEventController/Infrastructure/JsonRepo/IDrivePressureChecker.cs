@@ -2,7 +2,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.Infrastru
 {
     internal interface IDrivePressureChecker
     {
-        bool CheckFileAvaibility();
+        bool CheckFileAvailability();
         void CheckFileLimitAndHandle();
     }
 }

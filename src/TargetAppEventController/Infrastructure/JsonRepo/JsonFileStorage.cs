@@ -46,7 +46,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.Infrastru
 
         public void WriteItem(string serializedItem)
         {
-            if (this.m_DrivePressureChecker.CheckFileAvaibility() == true)
+            if (this.m_DrivePressureChecker.CheckFileAvailability() == true)
             {
                 using (StreamWriter w = File.AppendText(m_FileWithPath))
                 {

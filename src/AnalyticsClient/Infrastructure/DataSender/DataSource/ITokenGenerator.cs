@@ -6,6 +6,6 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
         /// Creates SaS
         /// </summary>
         /// <returns> SaS as string </returns>
-        string CreateToken(CloudSettings setings);
+        string CreateToken(CloudSettings cloudSettings);
     }
 }

@@ -12,7 +12,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
     internal class HttpServiceBase : IHttpServiceBase
     {
         private IHttpClientWrapper    m_HttpClientWrapper;
-        private IJSONSerializer       m_JsonSerilaizer;
+        private IJSONSerializer       m_JsonSerializer;
         private IAzureBaseUrl         m_AzureBaseUrl;
 
         public HttpServiceBase(IAzureBaseUrl azureBaseUrl, IJSONSerializer jsonSerializer, IHttpClientWrapper httpClientWrapper)
@@ -21,7 +21,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
 
             m_AzureBaseUrl = azureBaseUrl;
             m_HttpClientWrapper = httpClientWrapper;
-            m_JsonSerilaizer = jsonSerializer;
+            m_JsonSerializer = jsonSerializer;
         }//HttpServiceBase
 
         public string ModifyBaseURL(string newUrl)
@@ -41,7 +41,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             {
                 if(method == HttpMethod.Post)
                 {
-                    HttpContent content = m_JsonSerilaizer.GetStringContentOf(payload);
+                    HttpContent content = m_JsonSerializer.GetStringContentOf(payload);
                     if(content != null)
                     {
                         response = await m_HttpClientWrapper.PostAsync(url, content);
@@ -54,7 +54,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
 
                 if (method == HttpMethod.Put)
                 {
-                    HttpContent content = m_JsonSerilaizer.GetStringContentOf(payload);
+                    HttpContent content = m_JsonSerializer.GetStringContentOf(payload);
                     if (content != null)
                     {
                         response = await m_HttpClientWrapper.PutAsync(url, content);
@@ -78,7 +78,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
                 if (response.IsSuccessStatusCode)
                 {
                     string responseString = await response.Content.ReadAsStringAsync();
-                    return new HttpResponseMediator<T>(m_JsonSerilaizer.ParseObject<T>(responseString), response.StatusCode);
+                    return new HttpResponseMediator<T>(m_JsonSerializer.ParseObject<T>(responseString), response.StatusCode);
                 }
 
                 return new HttpResponseMediator<T>(response.StatusCode);

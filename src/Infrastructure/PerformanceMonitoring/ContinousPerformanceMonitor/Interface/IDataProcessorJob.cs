@@ -5,6 +5,6 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
 {
     internal interface IDataProcessorJob :IDisposable
     {
-        bool Process(List<float> m_PerformanceData);
+        bool Process(List<float> performanceData);
     }
 }

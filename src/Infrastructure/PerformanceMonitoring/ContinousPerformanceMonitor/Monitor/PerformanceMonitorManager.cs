@@ -18,7 +18,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
         private IDataCollectorManager m_Manager;
         private IKernel m_Kernel;
         private int m_CurrentRestartCount = 1;
-        private const int m_MaxRestartCount = 5;
+        private const int c_MaxRestartCount = 5;
 
         public PerformanceMonitorManager(ILogger logger, IDataCollectorManager manager, IKernel kernel)
         {
@@ -30,7 +30,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
 
         public void Update()
         {
-            if (m_CurrentRestartCount <= m_MaxRestartCount)
+            if (m_CurrentRestartCount <= c_MaxRestartCount)
             {
                 m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Warning, string.Format("Performance monitor is restarting for the {0}. time!", m_CurrentRestartCount));
                 m_Manager.Dispose();

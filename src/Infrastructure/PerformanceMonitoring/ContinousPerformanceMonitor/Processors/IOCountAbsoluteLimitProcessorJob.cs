@@ -23,9 +23,9 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
             m_Settings = null;
         }
 
-        public bool Process(List<float> m_PerformanceData)
+        public bool Process(List<float> performanceData)
         {
-            var avg = m_PerformanceData.Average();
+            var avg = performanceData.Average();
             if (avg > m_Settings.Settings.IoAbsoluteOpCountLimit)
             {
                 m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Info, string.Format("Shutdown initiated because the I/O operation count average is increased above an absolute limit. Measure average: {0} /sec, Limit: {1} /sec.", avg, m_Settings.Settings.IoAbsoluteOpCountLimit));

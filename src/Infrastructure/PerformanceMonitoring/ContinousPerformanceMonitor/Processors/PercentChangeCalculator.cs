@@ -21,13 +21,13 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
         /// <returns>true if threshold is exceded, false else</returns>
         public virtual bool Check(List<float> performanceData)
         {
-            bool ThresholdExcceds = false;
+            bool thresholdExceeded = false;
 
             if (this.PreviousAvg == 0)
             {
                 //Threshold cannot be exceded in the init processor call
                 this.PreviousAvg = performanceData.Average();
-                m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Debug, string.Format(GetAgerageUsageMessage(), GetDividedAvg(PreviousAvg).ToString("N3", CultureInfo.InvariantCulture)));
+                m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Debug, string.Format(GetAverageUsageMessage(), GetDividedAvg(PreviousAvg).ToString("N3", CultureInfo.InvariantCulture)));
                 m_CheckCount++;
             }
             else
@@ -35,15 +35,15 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
                 bool didIncrease;
 
                 float currentAvg   = performanceData.Average();
-                m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Debug, string.Format(GetAgerageUsageMessage(), GetDividedAvg(currentAvg).ToString("N3", CultureInfo.InvariantCulture)));
+                m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Debug, string.Format(GetAverageUsageMessage(), GetDividedAvg(currentAvg).ToString("N3", CultureInfo.InvariantCulture)));
                 float changePercent = GetChangePercent(PreviousAvg, currentAvg, out didIncrease);
                 m_GrowthHistory.Add(didIncrease);
                 m_CheckCount++;
                 if (m_CheckCount == m_Settings.Settings.IncreaseSequenceCheckInterval)
                 {
                     m_CheckCount = 0;
-                    ThresholdExcceds = CheckIfIncreasingContinously(m_GrowthHistory) && currentAvg > m_Settings.Settings.ContinousIncreasePercentThreshold;
-                    if(ThresholdExcceds)
+                    thresholdExceeded = CheckIfIncreasingContinously(m_GrowthHistory) && currentAvg > m_Settings.Settings.ContinousIncreasePercentThreshold;
+                    if(thresholdExceeded)
                     {
                         m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Warning, string.Format(GetContinousIncreaseMessage(), m_Settings.Settings.IncreaseSequenceCheckInterval));
                     }
@@ -52,13 +52,13 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
                 //Check if threshold is exceded
                 if (changePercent > GetThreshold() && didIncrease)
                 {
-                    ThresholdExcceds = true;
+                    thresholdExceeded = true;
                     m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Warning, string.Format(GetThresholdReachedMessage(), GetThreshold().ToString("N3", CultureInfo.InvariantCulture), changePercent));
                 }
                 PreviousAvg = currentAvg;
             }
 
-            return ThresholdExcceds;
+            return thresholdExceeded;
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
                     return 0;
             }
         }
-        private string GetAgerageUsageMessage()
+        private string GetAverageUsageMessage()
         {
             switch (m_DataSource)
             {
