@@ -1,3 +1,4 @@
+using Siemens.Welrator.TelemetryConnector.Communication.Itf;
 using Siemens.Welrator.TelemetryConnector.Communication.Itf.CommandFramework;
 using System;
 
@@ -42,7 +43,7 @@ namespace Siemens.Welrator.TelemetryConnector.Manager.TcServiceBase
             m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.ProxyDiscoveryCommand));
             m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StartExternalMessageServerCommand));
             ICommandParams cmdParam = m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StartDataTransferControllingCommand);
-            cmdParam.InputParam = "StartOnlyIfOfflineDataAvailable";
+            cmdParam.InputParam = Constants.StartOnlyIfOfflineDataAvailable;
             m_CommandRouter.Execute(cmdParam);
             m_CommandRouter.Execute(m_CommandRouter.CreateCommandParam(TcCommandIdentifiers.StartMonitoringCommand));
         }

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
     /// </summary>
     internal class AzureDataSender : PublicApi.DataSender.IDataSender
     {
-        private const string s_Component = "DataSenderComponent";
+        private const string s_Component = Constants.DataSenderComponent;
 
         private IHttpClientProvider     m_ClientProvider;
         private ITokenGenerator         m_TokenGenerator;

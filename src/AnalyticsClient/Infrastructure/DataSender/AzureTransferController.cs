@@ -23,7 +23,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
                     throw new InvalidOperationException("Invalid value given!");
                 }
                 m_EventCountToSend = value;
-                m_Logger.LogMessage("DataSenderComponent", Loglevel.Info, string.Format("Log entries to send is modified to: {0}.", value));
+                m_Logger.LogMessage(Constants.DataSenderComponent, Loglevel.Info, string.Format("Log entries to send is modified to: {0}.", value));
             }
         }
 
@@ -37,7 +37,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
                     throw new InvalidOperationException("Invalid value given! Min : 1000");
                 }
                 m_SendInterval = value;
-                m_Logger.LogMessage("DataSenderComponent", Loglevel.Info, string.Format("Log entries send interval is modified to: {0}.", value));
+                m_Logger.LogMessage(Constants.DataSenderComponent, Loglevel.Info, string.Format("Log entries send interval is modified to: {0}.", value));
 
             }
         }
@@ -52,7 +52,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
                     throw new InvalidOperationException("Invalid value given! Min : 10000");
                 }
                 m_ConditionCheckInterval = value;
-                m_Logger.LogMessage("DataSenderComponent", Loglevel.Info, string.Format("Condition check interval is modified to: {0}.", value));
+                m_Logger.LogMessage(Constants.DataSenderComponent, Loglevel.Info, string.Format("Condition check interval is modified to: {0}.", value));
 
             }
         }
@@ -77,7 +77,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
 
         private void ConnectionEstablishedEventHandler(object o, EventArgs e)
         {
-            m_Logger.LogMessage("DataSenderComponent", Loglevel.Info, "Azure Connection Established.");
+            m_Logger.LogMessage(Constants.DataSenderComponent, Loglevel.Info, "Azure Connection Established.");
             m_AllowedToRun = true;
             // a loop of an earlier connection that wakes up after this one is established ends instead of sending beside the new one
             int sendingLoop = ++m_SendingLoop;
@@ -95,7 +95,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
                     }
                     else
                     {
-                        m_Logger.LogMessage("DataSenderComponent", Loglevel.Debug, "Conditions met, sending next batch of data.");
+                        m_Logger.LogMessage(Constants.DataSenderComponent, Loglevel.Debug, "Conditions met, sending next batch of data.");
                         try
                         {
                             var eventDtosToSend = m_EventDtoAccessProvider.GetNumberOfAvailableDtos >= BaseEventCountToSend ? m_EventDtoAccessProvider.GetOldestDtos(BaseEventCountToSend).ToList() : m_EventDtoAccessProvider.GetOldestDtos(m_EventDtoAccessProvider.GetNumberOfAvailableDtos).ToList();
@@ -103,13 +103,13 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
                             var eventBatchSendingResult = m_DataSenderDecorateeFactory.Create(eventDtosToSend).SendHttpRequest();
                             if (eventBatchSendingResult)
                             {
-                                m_Logger.LogMessage("DataSenderComponent", Loglevel.Info,
+                                m_Logger.LogMessage(Constants.DataSenderComponent, Loglevel.Info,
                                     string.Format("Transmission Complete, sent {0} entries.", eventDtosToSend.Count));
                                 m_EventDtoAccessProvider.DeleteOldestDtos(numberOfEventDtosToSend);
                             }
                             else
                             {
-                                m_Logger.LogMessage("DataSenderComponent", Loglevel.Warning, "Transmission unsuccessful.");
+                                m_Logger.LogMessage(Constants.DataSenderComponent, Loglevel.Warning, "Transmission unsuccessful.");
                                 m_AllowedToRun = false;
                                 break;
                             }
@@ -117,12 +117,12 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
                         }
                         catch (IOException ioEx)
                         {
-                            m_Logger.LogMessage("DataSenderComponent", Loglevel.Error, "Log file missing (completely processed?): " + ioEx.ToString());
+                            m_Logger.LogMessage(Constants.DataSenderComponent, Loglevel.Error, "Log file missing (completely processed?): " + ioEx.ToString());
                             Thread.Sleep(ContinousSendInterval);
                         }
                         catch (Exception ex)
                         {
-                            m_Logger.LogMessage("DataSenderComponent", Loglevel.Error, "Exception during data send process: " + ex.ToString());
+                            m_Logger.LogMessage(Constants.DataSenderComponent, Loglevel.Error, "Exception during data send process: " + ex.ToString());
                             Thread.Sleep(ContinousSendInterval);
                         }
                     }
@@ -149,7 +149,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
 
         private void ConnectionLostEventHandler(object o, EventArgs e)
         {
-            m_Logger.LogMessage("DataSenderComponent", Loglevel.Debug, "Azure Connection Lost.");
+            m_Logger.LogMessage(Constants.DataSenderComponent, Loglevel.Debug, "Azure Connection Lost.");
             m_AllowedToRun = false;
         }
 
@@ -179,13 +179,13 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
                 return;
             }
 
-            m_Logger.LogMessage("DataSenderComponent", Loglevel.Trace, "Starting Analytics Client.");
+            m_Logger.LogMessage(Constants.DataSenderComponent, Loglevel.Trace, "Starting Analytics Client.");
 
             m_ConnectivityChecker.StartConnectionChecking();
 
             m_ConnectivityChecker.ConnectionEstablished += ConnectionEstablishedEventHandler;
             m_ConnectivityChecker.ConnectionLost += ConnectionLostEventHandler;
-            m_Logger.LogMessage("DataSenderComponent", Loglevel.Info, "Analytics Client Started.");
+            m_Logger.LogMessage(Constants.DataSenderComponent, Loglevel.Info, "Analytics Client Started.");
             m_IsRunning = true;
         }
 
@@ -195,14 +195,14 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
             {
                 return;
             }
-            m_Logger.LogMessage("DataSenderComponent", Loglevel.Trace, "Stopping Analytics Client.");
+            m_Logger.LogMessage(Constants.DataSenderComponent, Loglevel.Trace, "Stopping Analytics Client.");
 
             m_AllowedToRun = false;
             m_ConnectivityChecker.StopConnectionChecking();
 
             m_ConnectivityChecker.ConnectionEstablished -= ConnectionEstablishedEventHandler;
             m_ConnectivityChecker.ConnectionLost -= ConnectionLostEventHandler;
-            m_Logger.LogMessage("DataSenderComponent", Loglevel.Info, "Analytics Client Stopped.");
+            m_Logger.LogMessage(Constants.DataSenderComponent, Loglevel.Info, "Analytics Client Stopped.");
             m_IsRunning = false;
         }
 

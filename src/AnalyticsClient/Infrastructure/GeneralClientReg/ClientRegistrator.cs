@@ -51,11 +51,11 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
                 string.IsNullOrEmpty(queuePath) ||
                 string.IsNullOrEmpty(clientId))
             {
-                m_Logger.LogMessage("ClientReg", Loglevel.Info, "Client is not registered yet!");
+                m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Info, "Client is not registered yet!");
                 return false;
             }
 
-            m_Logger.LogMessage("ClientReg", Loglevel.Info, "Client is already registered!");
+            m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Info, "Client is already registered!");
             return true;
         }
 
@@ -89,15 +89,15 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
                     }
                     else if (StoreCredentials(credentials))
                     {
-                        m_Logger.LogMessage("ClientReg", Loglevel.Info, "Recieved credentials stored!");
+                        m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Info, "Recieved credentials stored!");
                         return true;
                     }
-                    m_Logger.LogMessage("ClientReg", Loglevel.Error, "Failed to store recieved credentials!");
+                    m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Error, "Failed to store recieved credentials!");
                     return false;
                 }
                 catch (Exception e)
                 {
-                    m_Logger.LogMessage("ClientReg", Loglevel.Error, "Client registration failed due to an exception! " + e.ToString());
+                    m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Error, "Client registration failed due to an exception! " + e.ToString());
                     return false;
                 }
             });
@@ -114,13 +114,13 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             switch (response.StatusCode)
             {
                 case HttpStatusCode.Accepted:
-                    m_Logger.LogMessage("ClientReg", Loglevel.Info, $"Recieved Challenge: {response.ResponseObject.Challenge}.");
+                    m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Info, $"Recieved Challenge: {response.ResponseObject.Challenge}.");
                     return response.ResponseObject;
                 case HttpStatusCode.InternalServerError:
-                    m_Logger.LogMessage("ClientReg", Loglevel.Error, $"Internal server error happened during RequestChallenge() at EWM, registration aborting.");
+                    m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Error, $"Internal server error happened during RequestChallenge() at EWM, registration aborting.");
                     break;
                 case HttpStatusCode.BadRequest:
-                    m_Logger.LogMessage("ClientReg", Loglevel.Error, "Sent guid's format is not valid, or missing.");
+                    m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Error, "Sent guid's format is not valid, or missing.");
                     break;
             }
             return null;
@@ -133,13 +133,13 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             switch (response.StatusCode)
             {
                 case HttpStatusCode.OK:
-                    m_Logger.LogMessage("ClientReg", Loglevel.Info, "Solution correct");
+                    m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Info, "Solution correct");
                     return response.ResponseObject;
                 case HttpStatusCode.Unauthorized:
-                    m_Logger.LogMessage("ClientReg", Loglevel.Error, "Sent solution is wrong: "+ solvedChallengeDTO.Challenge);
+                    m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Error, "Sent solution is wrong: "+ solvedChallengeDTO.Challenge);
                     break;
                 case HttpStatusCode.BadRequest:
-                    m_Logger.LogMessage("ClientReg", Loglevel.Error, $"Sent guid's format is not valid, or missing. GUID: {solvedChallengeDTO.GUID}");
+                    m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Error, $"Sent guid's format is not valid, or missing. GUID: {solvedChallengeDTO.GUID}");
                     break;
             }
             return null;

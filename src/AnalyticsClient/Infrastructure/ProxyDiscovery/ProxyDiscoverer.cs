@@ -7,7 +7,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Pro
 {
     internal class ProxyDiscoverer : IProxyDiscoverer
     {
-        private const string s_Component = "ProxyDiscoverer";
+        private const string s_Component = Constants.ProxyDiscoverer;
 
         private Settings  m_Settings;
         private ILogger   m_Logger;

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Pro
     /// </summary>
     internal class ProxyDiscovererHttpRequestDecoratee : IHttpRequestDecoratee
     {
-        private const string s_Component = "ProxyDiscoverer";
+        private const string s_Component = Constants.ProxyDiscoverer;
 
         private Settings         m_Settings;
         private ProxySettings    m_Proxy;

@@ -45,10 +45,10 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
             TargetApplicationEventDto targetAppEventDto = new TargetApplicationEventDto();
 
             // general payloads
-            targetAppEventDto["processId"] = targetAppEvent.ProcessID;
-            targetAppEventDto["eventSource"] = targetAppEvent.ProviderName;
-            targetAppEventDto["event"] = targetAppEvent.EventName;
-            targetAppEventDto["timestamp"] = targetAppEvent.Timestamp;
+            targetAppEventDto[TargetAppEventAttributes.ProcessID] = targetAppEvent.ProcessID;
+            targetAppEventDto[TargetAppEventAttributes.ProviderName] = targetAppEvent.ProviderName;
+            targetAppEventDto[TargetAppEventAttributes.EventName] = targetAppEvent.EventName;
+            targetAppEventDto[TargetAppEventAttributes.Timestamp] = targetAppEvent.Timestamp;
 
             // let all payloads from targetAppEvent copy themselves into targetAppEventDto
             HandlePayloads(targetAppEvent, targetAppEventDto);

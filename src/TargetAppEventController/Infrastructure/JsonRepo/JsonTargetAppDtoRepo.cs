@@ -109,7 +109,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.Infrastru
         private void LogEvent(TargetApplicationEventDto targetAppEventDto)
         {
             Object eventname = string.Empty;
-            targetAppEventDto.TryGetValue("event", out eventname);
+            targetAppEventDto.TryGetValue(TargetAppEventAttributes.EventName, out eventname);
             m_Logger?.LogMessage(Constants.TargetAppEventControllerComponent, Loglevel.Debug, $"TargetAppEvent: {eventname}, {this.ActualCountOfTargetAppEvents}");
         }
     }

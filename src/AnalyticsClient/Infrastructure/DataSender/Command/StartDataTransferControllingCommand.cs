@@ -17,7 +17,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
 
         public void Execute(ICommandParams commandParam)
         {
-            if (commandParam.InputParam != null && commandParam.InputParam.ToString() == "StartOnlyIfOfflineDataAvailable" && m_TransferController.OfflineDataAvailableToBeSent())
+            if (commandParam.InputParam != null && commandParam.InputParam.ToString() == Communication.Itf.Constants.StartOnlyIfOfflineDataAvailable && m_TransferController.OfflineDataAvailableToBeSent())
             {
                 Task.Factory.StartNew(() =>
                 {

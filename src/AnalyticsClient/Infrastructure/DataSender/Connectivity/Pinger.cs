@@ -35,7 +35,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
             var stopWatch = new Stopwatch();
             try
             {
-                m_Logger.LogMessage("DataSenderComponent", Loglevel.Trace, "Sending ping");
+                m_Logger.LogMessage(Constants.DataSenderComponent, Loglevel.Trace, "Sending ping");
                 stopWatch.Start();
                 m_PingerHttpRequestDecorateeFactory.Create(true).SendHttpRequest();
                 stopWatch.Stop();
@@ -43,7 +43,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
             }
             catch (Exception ex)
             {
-                m_Logger.LogMessage("DataSenderComponent", Loglevel.Debug, "Pinger ms:" + stopWatch.ElapsedMilliseconds + " Ex:" + ex.Message +" Stack:" + ex.StackTrace);
+                m_Logger.LogMessage(Constants.DataSenderComponent, Loglevel.Debug, "Pinger ms:" + stopWatch.ElapsedMilliseconds + " Ex:" + ex.Message +" Stack:" + ex.StackTrace);
                 return new NetworkMeasurement(false, long.MaxValue);
 
             }

@@ -7,7 +7,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
 {
     internal class HttpService : IHttpService
     {
-        private const string s_Component = "ClientReg";
+        private const string s_Component = Constants.ClientRegComponent;
 
         private IHttpServiceBase m_httpServiceBase;
         private ILogger m_Logger;

@@ -24,19 +24,19 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
 
         public string GetHashString(string inputString)
         {
-            m_Logger.LogMessage("ClientReg", Loglevel.Info,
+            m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Info,
             "Input string for Hashing: " + inputString);
             StringBuilder sb = new StringBuilder(inputString);
             sb.Append(DateTime.Today.ToString("yyyyMMdd"));
             sb.Append(System.Reflection.MethodBase.GetCurrentMethod().Name);
-            m_Logger.LogMessage("ClientReg", Loglevel.Info,
+            m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Info,
             "Appended string for Hashing: " + sb.ToString());
             StringBuilder hash = new StringBuilder();
             foreach (byte b in GetHash(sb.ToString()))
             {
                 hash.Append(b.ToString("X2"));
             }
-            m_Logger.LogMessage("ClientReg", Loglevel.Info,
+            m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Info,
             "Hash output: " + hash.ToString());
             return hash.ToString();
         }

@@ -59,7 +59,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             bool status = m_RegistryKeyHandler.CreateEntry(this.RegistryParams.RootRegistryHive, this.RegistryParams.BaseRegistryPath, key, value);
             if (status)
             {
-                m_Logger.LogMessage("ClientReg", Loglevel.Info,
+                m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Info,
                 "Created registry entry: " + RegistryParams.BaseRegistryPath +
                 ", keyName: " + key);
             }
@@ -112,7 +112,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             }
             catch (Exception ex)
             {
-                m_Logger.LogMessage("ClientReg", Loglevel.Info, $"{ex.Message} : {ex.StackTrace}");
+                m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Info, $"{ex.Message} : {ex.StackTrace}");
             }
             return null;
         }
@@ -140,7 +140,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             }
             catch (Exception ex)
             {
-                m_Logger.LogMessage("ClientReg", Loglevel.Info, $"{ex.Message} : {ex.StackTrace}");
+                m_Logger.LogMessage(Constants.ClientRegComponent, Loglevel.Info, $"{ex.Message} : {ex.StackTrace}");
             }
 
             return upn;

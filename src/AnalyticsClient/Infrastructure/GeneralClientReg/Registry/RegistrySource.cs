@@ -33,7 +33,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             }
             catch (Exception e)
             {
-                m_Logger.LogMessage("ClientReg",Loglevel.Error,"Error during registry key creation: " + e.ToString());
+                m_Logger.LogMessage(Constants.ClientRegComponent,Loglevel.Error,"Error during registry key creation: " + e.ToString());
                 throw;
             }
         }
@@ -58,7 +58,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             }
             catch (Exception e)
             {
-                m_Logger.LogMessage("ClientReg",Loglevel.Error,"Error during registry key creation: " + e.ToString());
+                m_Logger.LogMessage(Constants.ClientRegComponent,Loglevel.Error,"Error during registry key creation: " + e.ToString());
                 throw;
             }
             return status;
@@ -117,7 +117,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             }
             catch (Exception e)
             {
-                m_Logger.LogMessage("ClientReg",Loglevel.Error,"Error during registry key creation: " + e.ToString());
+                m_Logger.LogMessage(Constants.ClientRegComponent,Loglevel.Error,"Error during registry key creation: " + e.ToString());
                 throw;
             }
 
@@ -142,7 +142,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             }
             catch (Exception e)
             {
-                m_Logger.LogMessage("ClientReg",Loglevel.Error,"Error during registry key creation: " + e.ToString());
+                m_Logger.LogMessage(Constants.ClientRegComponent,Loglevel.Error,"Error during registry key creation: " + e.ToString());
                 throw;
             }
         }
@@ -171,7 +171,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             }
             catch (Exception e)
             {
-                m_Logger.LogMessage("ClientReg",Loglevel.Error,"Error during registry key creation: " + e.ToString());
+                m_Logger.LogMessage(Constants.ClientRegComponent,Loglevel.Error,"Error during registry key creation: " + e.ToString());
                 throw;
             }
             return status;

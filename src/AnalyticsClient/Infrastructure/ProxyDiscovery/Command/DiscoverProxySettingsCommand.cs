@@ -10,7 +10,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Pro
 {
     internal class DiscoverProxySettingsCommand : ITcCommand
     {
-        private const string s_Component = "ProxyDiscoverer";
+        private const string s_Component = Constants.ProxyDiscoverer;
 
         private ICommandRouter         m_CommandRouter;
         private IProxyDiscoverer       m_ProxyDiscoverer;

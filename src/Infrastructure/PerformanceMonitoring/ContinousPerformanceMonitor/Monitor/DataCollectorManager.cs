@@ -58,7 +58,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
                 m_DataCollector = m_Kernel.Get<IDataCollector>();
             }
             m_DataProcessor = new SimpleDataProcessor();
-            m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Debug, "Data collection started!");
+            m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Debug, "Data collection started!");
             m_isRunning = true;
             //Configuration values
             m_InspectInterval = m_Settings.Settings.collectionsBeforeInspection;
@@ -91,7 +91,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
                 this.m_DataCollector = null;
                 this.m_TokenSource.Cancel();
                 this.m_isRunning = false;
-                m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Debug, "Data collection Stopped!");
+                m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Debug, "Data collection Stopped!");
                 return true;
             }
             return false;
@@ -116,7 +116,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
             catch (Exception ex)
             {
                 StopDataCollection();
-                m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Error, "Exception:" + ex.ToString() + ", Stacktrace: " + ex.StackTrace);
+                m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Error, "Exception:" + ex.ToString() + ", Stacktrace: " + ex.StackTrace);
                 Notify();
             }
         }

@@ -32,7 +32,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
         {
             if (m_CurrentRestartCount <= c_MaxRestartCount)
             {
-                m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Warning, string.Format("Performance monitor is restarting for the {0}. time!", m_CurrentRestartCount));
+                m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Warning, string.Format("Performance monitor is restarting for the {0}. time!", m_CurrentRestartCount));
                 m_Manager.Dispose();
                 m_Manager = m_Kernel.Get<IDataCollectorManager>();
                 this.m_Manager.Attach(this);

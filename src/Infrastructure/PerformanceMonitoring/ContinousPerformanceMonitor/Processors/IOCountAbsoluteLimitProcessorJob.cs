@@ -2,6 +2,7 @@ using Ninject;
 using Siemens.Welrator.TelemetryConnector.Communication.Itf.Logging;
 using Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitoring.ContinousPerformanceMonitor.Interface;
 using Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitoring.ContinousPerformanceMonitor.Settings;
+using Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitoring.ContinousPerformanceMonitor.Util;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -28,10 +29,10 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
             var avg = performanceData.Average();
             if (avg > m_Settings.Settings.IoAbsoluteOpCountLimit)
             {
-                m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Info, string.Format("Shutdown initiated because the I/O operation count average is increased above an absolute limit. Measure average: {0} /sec, Limit: {1} /sec.", avg, m_Settings.Settings.IoAbsoluteOpCountLimit));
+                m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Info, string.Format(PerfMonitorLogMessages.c_Io_AbsoluteThresholdReached, avg, m_Settings.Settings.IoAbsoluteOpCountLimit));
                 return true;
             }
-            m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Debug, string.Format("Average IO operation count: {0}/sec.", avg));
+            m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Debug, string.Format(PerfMonitorLogMessages.c_Io_AverageUsage, avg));
 
             return false;
         }

@@ -27,7 +27,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
             {
                 //Threshold cannot be exceded in the init processor call
                 this.PreviousAvg = performanceData.Average();
-                m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Debug, string.Format(GetAverageUsageMessage(), GetDividedAvg(PreviousAvg).ToString("N3", CultureInfo.InvariantCulture)));
+                m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Debug, string.Format(GetAverageUsageMessage(), GetDividedAvg(PreviousAvg).ToString("N3", CultureInfo.InvariantCulture)));
                 m_CheckCount++;
             }
             else
@@ -35,7 +35,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
                 bool didIncrease;
 
                 float currentAvg   = performanceData.Average();
-                m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Debug, string.Format(GetAverageUsageMessage(), GetDividedAvg(currentAvg).ToString("N3", CultureInfo.InvariantCulture)));
+                m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Debug, string.Format(GetAverageUsageMessage(), GetDividedAvg(currentAvg).ToString("N3", CultureInfo.InvariantCulture)));
                 float changePercent = GetChangePercent(PreviousAvg, currentAvg, out didIncrease);
                 m_GrowthHistory.Add(didIncrease);
                 m_CheckCount++;
@@ -45,7 +45,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
                     thresholdExceeded = CheckIfIncreasingContinously(m_GrowthHistory) && currentAvg > m_Settings.Settings.ContinousIncreasePercentThreshold;
                     if(thresholdExceeded)
                     {
-                        m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Warning, string.Format(GetContinousIncreaseMessage(), m_Settings.Settings.IncreaseSequenceCheckInterval));
+                        m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Warning, string.Format(GetContinousIncreaseMessage(), m_Settings.Settings.IncreaseSequenceCheckInterval));
                     }
                     m_GrowthHistory.Clear();
                 }
@@ -53,7 +53,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
                 if (changePercent > GetThreshold() && didIncrease)
                 {
                     thresholdExceeded = true;
-                    m_Logger.LogMessage("PerformanceMonitoringComponent", Loglevel.Warning, string.Format(GetThresholdReachedMessage(), GetThreshold().ToString("N3", CultureInfo.InvariantCulture), changePercent));
+                    m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Warning, string.Format(GetThresholdReachedMessage(), GetThreshold().ToString("N3", CultureInfo.InvariantCulture), changePercent));
                 }
                 PreviousAvg = currentAvg;
             }
