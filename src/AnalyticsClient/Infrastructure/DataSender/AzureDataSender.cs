@@ -39,9 +39,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
                 m_CloudSettings = m_CloudSettingsProvider.ProvideSettings();
             }
 
-            string token = m_TokenGenerator.CreateToken(m_CloudSettings);
-
-            return token;
+            return m_TokenGenerator.CreateToken(m_CloudSettings);
         }
 
         public async Task<bool> SendData(IList<TargetApplicationEventDto> eventBatch)

@@ -11,8 +11,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             {
                 throw new ArgumentException();
             }
-            string today = DateTime.Today.ToString(format);
-            return today;
+            return DateTime.Today.ToString(format);
         }
     }
 }

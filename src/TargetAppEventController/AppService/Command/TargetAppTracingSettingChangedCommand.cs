@@ -36,8 +36,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
 
             MessageConverter messageConverter = new MessageConverter();
 
-            MessageContainer messageContainer;
-            messageContainer = messageConverter.Convert(commandParam.InputParam.ToString());
+            MessageContainer messageContainer = messageConverter.Convert(commandParam.InputParam.ToString());
             if (messageContainer.IsValid)
             {
 

@@ -37,7 +37,7 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.AppServic
             if (!String.IsNullOrEmpty(provider) && EnableProviderInternal(provider))
                 return EnableTargetAppEventProvidingResultCode.Completed;
 
-            return EnableTargetAppEventProvidingResultCode.Faulted; ;
+            return EnableTargetAppEventProvidingResultCode.Faulted;
         }
 
         public bool DisableProviders()

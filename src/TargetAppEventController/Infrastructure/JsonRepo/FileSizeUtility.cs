@@ -17,8 +17,8 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.Infrastru
         public static long GetFileSizeOnDisk(string fileWithPath)
         {
             var info = new FileInfo(fileWithPath);
-            uint hosters, SectorsPerCluster, BytesPerSector;
-            int result = GetDiskFreeSpaceW(info.Directory.Root.FullName, out SectorsPerCluster, out BytesPerSector, out hosters, out hosters);
+            uint SectorsPerCluster, BytesPerSector;
+            int result = GetDiskFreeSpaceW(info.Directory.Root.FullName, out SectorsPerCluster, out BytesPerSector, out _, out _);
             if (result == 0) throw new Win32Exception();
             var clusterSize = SectorsPerCluster * BytesPerSector;
             uint sizeHigh;

@@ -26,8 +26,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
 
         public void CheckNetwork()
         {
-            var networkMeasurement = SendPing();
-            m_NetworkMeasurement = networkMeasurement;
+            m_NetworkMeasurement = SendPing();
         }
 
         private NetworkMeasurement SendPing()

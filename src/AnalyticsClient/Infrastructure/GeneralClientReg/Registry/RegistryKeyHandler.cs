@@ -32,7 +32,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             RegistryKey rootReg = m_RegistrySource.GetRootKey(location);
             if (m_RegistrySource.KeyExists(rootReg, path))
             {
-                return (m_RegistrySource.OpenKey(rootReg, path)).GetValue(name) as string;
+                return m_RegistrySource.OpenKey(rootReg, path).GetValue(name) as string;
             }
             return null;
         }

@@ -121,7 +121,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
                 throw;
             }
 
-            return (searchedChildKey == null) ? false : true;
+            return searchedChildKey != null;
         }
 
         /// <summary>

@@ -80,7 +80,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
 
         private float GetChangePercent(float previous, float current, out bool didIncrease)
         {
-            float percent = current / (previous / (float)100);
+            float percent = current / (previous / 100);
             if ( percent > 100)
             {
                 percent -= 100;
@@ -97,7 +97,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
         {
             if (this.m_DataSource == DataSource.Memory)
             {
-                return avg / (float)(1024 * 1024);
+                return avg / (1024 * 1024);
             }
             return avg;
         }
