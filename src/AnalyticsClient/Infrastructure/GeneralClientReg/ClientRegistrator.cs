@@ -171,7 +171,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             {
                 return false;
             }
-            List<string> internalDNSSuffixes = csvSuffixList.Split(';').ToList<string>();
+            List<string> internalDNSSuffixes = csvSuffixList.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList<string>();
             foreach (NetworkInterface adapter in adapters)
             {
                 if (adapter.OperationalStatus == OperationalStatus.Up &&
@@ -181,7 +181,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
                     string dns = adapter.GetIPProperties().DnsSuffix;
                     if (dns != String.Empty)
                     {
-                        if (internalDNSSuffixes.Any(internalSuffix => { return dns.ToLower().Contains(internalSuffix); }))
+                        if (internalDNSSuffixes.Any(internalSuffix => { return dns.ToLower().Contains(internalSuffix.ToLower()); }))
                         {
                             return true;
                         }

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Dat
             string queuePath = cloudSettings.QueuePath.EndsWith("messages", StringComparison.Ordinal) ? cloudSettings.QueuePath.Remove(cloudSettings.QueuePath.Length - "messages".Length) : cloudSettings.QueuePath;
             string stringToSign = HttpUtility.UrlEncode(queuePath) + "\n" + expiry;
 
-            HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(sasKey));
+            using HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(sasKey));
             var hash = Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(stringToSign)));
 
             return string.Format(System.Globalization.CultureInfo.InvariantCulture, "SharedAccessSignature sr={0}&sig={1}&se={2}&skn={3}",

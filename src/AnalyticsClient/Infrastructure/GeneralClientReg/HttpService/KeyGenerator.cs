@@ -19,7 +19,8 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
 
         private byte[] GetHash(string inputString)
         {
-            return SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(inputString));
+            using SHA256 sha256 = SHA256.Create();
+            return sha256.ComputeHash(Encoding.UTF8.GetBytes(inputString));
         }
 
         public string GetHashString(string inputString)

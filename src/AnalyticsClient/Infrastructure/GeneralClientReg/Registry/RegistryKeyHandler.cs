@@ -32,7 +32,8 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             RegistryKey rootReg = m_RegistrySource.GetRootKey(location);
             if (m_RegistrySource.KeyExists(rootReg, path))
             {
-                return m_RegistrySource.OpenKey(rootReg, path).GetValue(name) as string;
+                using RegistryKey key = m_RegistrySource.OpenKey(rootReg, path);
+                return key.GetValue(name) as string;
             }
             return null;
         }
@@ -98,6 +99,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             }
             catch (Exception)
             {
+                subKey.Close();
                 return false;
             }
             subKey.Close();
@@ -146,6 +148,10 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
             foreach (string keyName in subKeyNames)
             {
                 subKeys.Add(rootReg.OpenSubKey(keyName));
+            }
+            if (!string.IsNullOrEmpty(path))
+            {
+                rootReg.Close();
             }
             return subKeys;
         }

@@ -92,6 +92,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
                     result.Upn = GetUpn(userKey);
                     settings.Add(result);
                 }
+                userKey?.Close();
             }
             return settings;
         }
@@ -100,12 +101,12 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
         {
             try
             {
-                var settings = userKey.OpenSubKey(s_SettingsPath);
+                using var settings = userKey.OpenSubKey(s_SettingsPath);
                 if ((settings != null) && (settings.GetValueNames().Contains("ProxyServer")))
                 {
-                    var proxyEnable = Convert.ToBoolean((int)settings.GetValue("ProxyEnable"));
+                    var proxyEnable = Convert.ToBoolean((int)settings.GetValue("ProxyEnable", 0));
                     var proxyServer = settings.GetValue("ProxyServer") as string;
-                    var proxyOverride = settings.GetValue("ProxyOverride") as string;
+                    var proxyOverride = settings.GetValue("ProxyOverride", string.Empty) as string;
 
                     return new ProxySettings(proxyEnable, proxyServer, proxyOverride);
                 }
@@ -123,7 +124,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
 
             try
             {
-                var volatileEnvironmentKey = userKey.OpenSubKey(s_UpnPath);
+                using var volatileEnvironmentKey = userKey.OpenSubKey(s_UpnPath);
 
                 if (volatileEnvironmentKey != null)
                 {

@@ -121,6 +121,7 @@ namespace Siemens.Welrator.TelemetryConnector.AnalyticsClient.Infrastructure.Gen
                 throw;
             }
 
+            searchedChildKey?.Close();
             return searchedChildKey != null;
         }
 
