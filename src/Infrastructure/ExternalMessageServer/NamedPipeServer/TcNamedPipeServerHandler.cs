@@ -76,6 +76,9 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServ
                 {
                     StringBuilder messageBuilder = new StringBuilder();
                     byte[] messageBuffer = new byte[255];
+                    // a character split between two reads is completed by the next one
+                    Decoder messageDecoder = Encoding.UTF8.GetDecoder();
+                    char[] messageChars = new char[Encoding.UTF8.GetMaxCharCount(255)];
                     int transmittedBytes = -1;
 
                     m_Stream = (NamedPipeServerStream)iar.AsyncState;
@@ -85,7 +88,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.ExternalMessageServ
 
                     while (transmittedBytes > 0)
                     {
-                        messageBuilder.Append(Encoding.UTF8.GetString(messageBuffer, 0, transmittedBytes));
+                        messageBuilder.Append(messageChars, 0, messageDecoder.GetChars(messageBuffer, 0, transmittedBytes, messageChars, 0));
                         transmittedBytes = m_Stream.Read(messageBuffer, 0, 255);
                     }
 
