@@ -29,6 +29,7 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
         private int m_CollectInterval;
         private bool m_isRunning;
         private int m_CollectionIteration;
+        private readonly object m_SampleLock = new object();
         #endregion
 
         /// <summary>
@@ -75,7 +76,14 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
                 token.ThrowIfCancellationRequested();
                 while (!token.IsCancellationRequested)
                 {
-                    this.OnCollectSample();
+                    // a stop from another thread waits for the sample being taken, and no sample is taken after it
+                    lock (m_SampleLock)
+                    {
+                        if (!token.IsCancellationRequested)
+                        {
+                            this.OnCollectSample();
+                        }
+                    }
                     Thread.Sleep(m_CollectInterval);
                 }
             }, token);
@@ -83,18 +91,21 @@ namespace Siemens.Welrator.TelemetryConnector.Infrastructure.PerformanceMonitori
 
         public bool StopDataCollection()
         {
-            if (m_isRunning)
+            lock (m_SampleLock)
             {
-                m_DataCollector.Dispose();
-                m_DataProcessor.Dispose();
-                this.m_DataProcessor = null;
-                this.m_DataCollector = null;
-                this.m_TokenSource.Cancel();
-                this.m_isRunning = false;
-                m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Debug, "Data collection Stopped!");
-                return true;
+                if (m_isRunning)
+                {
+                    m_DataCollector.Dispose();
+                    m_DataProcessor.Dispose();
+                    this.m_DataProcessor = null;
+                    this.m_DataCollector = null;
+                    this.m_TokenSource.Cancel();
+                    this.m_isRunning = false;
+                    m_Logger.LogMessage(Constants.PerformanceMonitoringComponent, Loglevel.Debug, "Data collection Stopped!");
+                    return true;
+                }
+                return false;
             }
-            return false;
         }
 
 
