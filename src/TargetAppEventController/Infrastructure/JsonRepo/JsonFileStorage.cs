@@ -106,7 +106,8 @@ namespace Siemens.Welrator.TelemetryConnector.TargetAppEventController.Infrastru
                     lineCount++;
                 }
             }
-            catch(Exception)
+            // only a missing file is an empty store; a locked or unreadable one reaches the caller
+            catch(FileNotFoundException)
             {
                 return new List<string>();
             }
